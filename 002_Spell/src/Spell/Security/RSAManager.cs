@@ -1,0 +1,124 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Spell.Security
+{
+    internal partial class RSAManager : IDisposable
+    {
+        /** Converts a key string to an mpuint struct
+         * @param keyStr [in]: keyString
+         * $returns nonzero on success
+         */
+        unsafe static public mpuint* loadKey(string keyStr)
+        {
+            return loadKey(keyStr, null);
+        }
+
+        /** Converts a key string hex to an mpuint struct
+         * @param keyStr [in]: keyString
+         * $returns nonzero on success
+         */
+        unsafe static public mpuint* loadKeyHex(string keyStr)
+        {
+            return loadKeyHex(keyStr, null);
+        }
+
+        unsafe static public string writeKey(mpuint* key)
+        {
+            return writeKey(key, null);
+        }
+
+        unsafe static public string writeKeyHex(mpuint* key)
+        {
+            return writeKeyHex(key, null);
+        }
+
+        /// <summary>
+        /// All three pointers start null, so releaseKeys frees only what was set.
+        /// </summary>
+        unsafe public RSAManager()
+        {
+            privateKey = null;
+            publicKey = null;
+            modulus = null;
+        }
+
+        unsafe private void releaseKeys()
+        {
+            if (privateKey != null)
+                freePtr(privateKey);
+
+            if (publicKey != null)
+                freePtr(publicKey);
+
+            if (modulus != null)
+                freePtr(modulus);
+        }
+
+        /// <summary>
+        /// The manager takes ownership here because Dispose frees the pointer, so callers must not
+        /// free it themselves. The same applies to setPublicKey and setModulus.
+        /// </summary>
+        unsafe public void setPrivateKey(mpuint* aPrivateKey)
+        {
+            privateKey = aPrivateKey;
+        }
+
+        unsafe public void setPublicKey(mpuint* aPublicKey)
+        {
+            publicKey = aPublicKey;
+        }
+
+        unsafe public void setModulus(mpuint* aModulus)
+        {
+            modulus = aModulus;
+        }    
+
+        /// <summary>
+        /// Plain RSA encryption and decryption are the same modular exponentiation, so these four
+        /// methods differ only in which exponent they pass with the modulus. Each call needs the
+        /// modulus and the chosen key to be set.
+        /// </summary>
+        unsafe public uint encryptPrivate(byte[] source, byte[]* dest)
+        {
+            return encrypt_decryptStr(source, dest, privateKey, modulus);
+        }
+
+        unsafe public uint encryptPublic(byte[] source, byte[]* dest)
+        {
+            return encrypt_decryptStr(source, dest, publicKey, modulus);
+        }
+
+        unsafe public uint dencryptPublic(byte[] source, byte[]* dest)
+        {
+            return encrypt_decryptStr(source, dest, publicKey, modulus);
+        }
+
+        unsafe public uint dencryptPrivate(byte[] source, byte[]* dest)
+        {
+            return encrypt_decryptStr(source, dest, privateKey, modulus);
+        }
+
+        /// <summary>
+        /// The keys are freed only when disposing is true.
+        /// </summary>
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                releaseKeys();
+            }
+        }
+
+        public void Dispose()
+        {
+            // Do not change this code. Put cleanup code in Dispose(bool disposing) above.
+            Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+
+        unsafe mpuint* privateKey;
+        unsafe mpuint* publicKey;
+        unsafe mpuint* modulus;
+    }
+}
