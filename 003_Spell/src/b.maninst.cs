@@ -42,7 +42,7 @@ internal partial class Module1
     [SuppressUnmanagedCodeSecurity()]
     public unsafe static extern void* _getFiberPtrId();
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public extern static void _amsg_exit(int p0);
@@ -60,177 +60,177 @@ internal partial class Module1
     [FixedAddressValueType()]
     internal unsafe static delegate*<void>* __onexitend_app_domain;
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.StdCall)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public extern static void Sleep(uint p0);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public extern static void ReportFatalError(string p0, System.Exception p1);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public extern static void ReportFatalMessage(string p0);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public extern static void RaiseAbort();
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public extern static void ReportNestedFailure(System.Exception p0, System.Exception p1);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public extern static void RegisterUnloadHandler(System.EventHandler p0);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public extern static void _cexit();
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public extern static void terminate();
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static std.i* AssignIterator(std.i* p0, std.i* p1);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static void DestroyIterator(std.i* p0);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static void* Allocate(uint p0);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static void delete(void* p0);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static void FreeBlock(void* p0);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static std.exception* AssignException(std.exception* p0, std.exception* p1);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static void DestroyException(std.exception* p0);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static void* _encode_pointer(void* p0);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static void* _decode_pointer(void* p0);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static void* _encoded_null();
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static std.i* AssignIteratorFromString(std.i* p0, sbyte* p1);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static std.Buffer* InitString(std.Buffer* p0);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static std.Buffer* AssignString(std.Buffer* p0, char* p1);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static std.Buffer* CopyString(std.Buffer* p0, std.Buffer* p1);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static void DestroyString(std.Buffer* p0);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static std.Buffer* ConcatString(std.Buffer* p0, std.Buffer* p1);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public extern static int __CxxQueryExceptionSize();
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static int __CxxDetectRethrow(void* p0);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.StdCall)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.StdCall)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static void __CxxUnregisterExceptionObject(void* p0, int p1);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public extern static void _invalid_parameter_noinfo();
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static int __CxxRegisterExceptionObject(void* p0, void* p1);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static std.exception* ConstructException(std.exception* p0, sbyte** p1);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static std.exception* DefaultException(std.exception* p0);
 
-    [DllImport("", EntryPoint="", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
+    [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
     public unsafe extern static sbyte* ExceptionMessage(std.exception* p0);

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Spell.Dictionaries; // InstalledDictionaries
-using spell.console;
+using Spell.Console;
 using Spell.Properties;
 using Spell.Security;
 
@@ -548,7 +548,7 @@ namespace SPConsole1
 
       setTextConstants();
 
-      bool licensed = (consoleMan.licenseInfo.licenseStatus == LicenseStatus.Licensed);
+      bool licensed = (consoleMan.licenseInfo.licenseStatus == LicenseStatus.Valid);
 
       // When the license is not Licensed, the language, autostart, dictionary and tray
       // enable/disable controls keep their designer defaults, and Apply stays disabled.

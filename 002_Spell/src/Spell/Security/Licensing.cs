@@ -24,7 +24,7 @@ namespace Spell.Security
         Valid = 4
     }
 
-    public class Licensing
+    public partial class Licensing
     {
         private StringConstant errorGetingLicenseFromSiteText;
         private StringConstant errorInstallingLicenseText;

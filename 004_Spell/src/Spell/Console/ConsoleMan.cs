@@ -419,8 +419,7 @@ public partial class ConsoleMan : IDisposable
             winRegKey = Registry.LocalMachine.OpenSubKey(C_RunRegistryPath_WithoutLocalMachine, true);
             if (winRegKey != null)
             {
-                // DeleteValue without throwOnMissingValue=false throws if the value is absent.
-                winRegKey.DeleteValue(С_RunRegistryValueName);
+                winRegKey.DeleteValue(С_RunRegistryValueName, false);
                 winRegKey.Close();
             }
         }

@@ -1,0 +1,76 @@
+// Stand-in for the C++ standard library that the native bridge (003_Spell) was linked with:
+// the std::list of listener pointers and its helpers, laid out as b.maninst.cs reads them
+// (32-bit: pointers are 4 bytes). Only what b.maninst.cs uses is here.
+using System.Runtime.InteropServices;
+
+namespace std
+{
+  /// <summary>The list: proxy at 0, allocators at 4..16, head node at 20, size at 24.</summary>
+  [StructLayout(LayoutKind.Sequential, Size = 28)]
+  internal struct v
+  {
+    /// <summary>Iterator: container proxy at 0, node at 4.</summary>
+    [StructLayout(LayoutKind.Sequential, Size = 8)]
+    internal struct z { }
+
+    /// <summary>Const iterator, the same layout as z.</summary>
+    [StructLayout(LayoutKind.Sequential, Size = 8)]
+    internal struct w { }
+  }
+
+  /// <summary>List node base (proxy, allocators).</summary>
+  [StructLayout(LayoutKind.Sequential, Size = 12)]
+  internal struct aj
+  {
+    /// <summary>Node: next at 0, previous at 4, value at 8.</summary>
+    [StructLayout(LayoutKind.Sequential, Size = 12)]
+    internal struct _Node { }
+  }
+
+  [StructLayout(LayoutKind.Sequential, Size = 20)] internal struct ah { }
+  [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct ai { }
+  /// <summary>Container base that owns the auxiliary proxy block at offset 0.</summary>
+  [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct ak { }
+  /// <summary>Allocators: empty, one byte each.</summary>
+  [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct al { }
+  [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct am { }
+  [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct an { }
+  /// <summary>Iterator base proxies: the container proxy pointer.</summary>
+  [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct ao { }
+  [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct ap { }
+  /// <summary>Auxiliary proxy block: a pointer back to its container.</summary>
+  [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct _Aux_cont { }
+  [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct _Container_base_aux { }
+  [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct _Iterator_base_aux { }
+  [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct i { }
+  /// <summary>std::exception: virtual table and message.</summary>
+  [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct exception { }
+}
+
+internal partial class Module1
+{
+  /// <summary>Frees the container's auxiliary proxy block.</summary>
+  internal unsafe static void il(std.ak* pThis)
+  {
+    FreeAllocatedBlock((std.al*)((int)pThis + 4), *(std._Aux_cont**)pThis, 1u);
+    *(int*)pThis = 0;
+  }
+
+  /// <summary>The container that an iterator belongs to, through its proxy.</summary>
+  internal unsafe static std._Container_base_aux* fy(std._Iterator_base_aux* _this)
+  {
+    return GetContainerBase(*(std._Aux_cont**)_this);
+  }
+
+  /// <summary>Allocates _Count list nodes.</summary>
+  internal unsafe static std.aj._Node* jp(uint _Count, int hint)
+  {
+    return (std.aj._Node*)Allocate(_Count * 12u);
+  }
+
+  /// <summary>Allocates _Count proxy blocks.</summary>
+  internal unsafe static std._Aux_cont* jw(uint _Count, int hint)
+  {
+    return (std._Aux_cont*)Allocate(_Count * 4u);
+  }
+}
