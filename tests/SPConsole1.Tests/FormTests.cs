@@ -46,6 +46,21 @@ public class FormTests
     }
 
     [Fact]
+    public void AddAppPathOpensTheFileDialogForAnApplication()
+    {
+        ConsoleMan consoleMan = TestInstall.start();
+        string title = null;
+
+        Dialogs.answer(() => consoleMan.addAppPath(), form =>
+        {
+            title = form.Text;
+            form.Close();
+        });
+
+        Assert.Equal("Select folder in which app  resides", title);
+    }
+
+    [Fact]
     public void NewAppFolderFormListsTheInstalledApplications()
     {
         const string uninstallKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -47,8 +48,9 @@ public class LicensingTests
     }
 
     [Fact]
-    public void RefusingLicenceSiteGivesFalseAndWritesNothing()
+    public void ActivationCodeGoesToTheRefusingLicenceSiteAndInstallsNothing()
     {
+        ConsoleMan consoleMan = TestInstall.start();
         int port = freePort();
         using (Process site = Process.Start(new ProcessStartInfo("python3", "\"" + repositoryFile("stubs/licence_site.py") + "\" " + port) { UseShellExecute = false }))
         {
@@ -57,17 +59,27 @@ public class LicensingTests
                 for (int tries = 0; tries < 100 && !listening(port); tries++)
                     Thread.Sleep(100);
                 Licensing.LicenseSiteUrl = "http://127.0.0.1:" + port + "/license";
-                string licenseFile = Path.GetTempFileName();
-                File.Delete(licenseFile);
-                bool result = true;
+                List<string> messages = new List<string>();
 
-                var messages = Dialogs.closingMessages(() => result = new Licensing().makePermanentLicense(licenseFile, "MADE-UP-CODE"));
+                Dialogs.answer(() => consoleMan.licenseEnterActCode(), form =>
+                {
+                    if (form is InputActivationCodeForm)
+                    {
+                        form.Controls.OfType<TextBox>().Single().Text = "MADE-UP-CODE";
+                        form.DialogResult = DialogResult.OK;
+                    }
+                    else
+                    {
+                        messages.Add((string)form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form));
+                        form.Close();
+                    }
+                });
 
-                Assert.False(result);
-                Assert.False(File.Exists(licenseFile));
                 Assert.Single(messages);
                 Assert.Contains("Status: 403", messages[0]);
                 Assert.Contains("Activation code refused", messages[0]);
+                Assert.False(File.Exists(TestInstall.userDataPath + "splicense.xml"));
+                Assert.Equal(LicenseStatus.False, consoleMan.licenseInfo.licenseStatus);
             }
             finally
             {
@@ -143,10 +155,16 @@ public class LicensingTests
     }
 
     [Fact]
-    public void UtilsBase64FormSwapsSymbolsAndRoundTrips()
+    public void UtilsBase64AndHexFormsAndTheInstallFingerprint()
     {
         byte[] data = { 0xFB, 0xFF };
         Assert.Equal("*-8[", Spell.Utils.Utils.ToBase64String(data));
         Assert.Equal(data, Spell.Utils.Utils.FromBase64String("*-8["));
+        Assert.Equal("a:ff", Spell.Utils.Utils.BinaryToHex(new byte[] { 10, 255 }));
+
+        string fingerprint = Licensing.getCompNameWinProdIdForDateDigBase64("2026-12-14");
+        Assert.Equal(44, fingerprint.Length);
+        Assert.EndsWith("[", fingerprint);
+        Assert.NotEqual(fingerprint, Licensing.getCompNameWinProdIdForDateDigBase64("2026-12-15"));
     }
 }
