@@ -97,7 +97,7 @@ public class DictionariesTests
             }
             else if (form.GetType().Name == "MessageBoxForm")
             {
-                messages.Add(form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form) as string);
+                messages.Add(Dialogs.messageText(form));
                 form.Close();
             }
         });

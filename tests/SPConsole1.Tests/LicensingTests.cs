@@ -70,7 +70,7 @@ public class LicensingTests
                     }
                     else
                     {
-                        messages.Add((string)form.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form));
+                        messages.Add(Dialogs.messageText(form));
                         form.Close();
                     }
                 });

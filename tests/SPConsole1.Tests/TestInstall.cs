@@ -115,7 +115,7 @@ static class Dialogs
         return texts;
     }
 
-    static string messageText(Form messageBox)
+    public static string messageText(Form messageBox)
     {
         System.Reflection.FieldInfo field = messageBox.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
         return (field != null) ? (string)field.GetValue(messageBox) : messageBox.Text;
