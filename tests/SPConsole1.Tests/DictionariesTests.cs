@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
@@ -24,10 +23,7 @@ public class DictionariesTests
 
         public DictionaryServer()
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
-            probe.Stop();
+            url = "http://127.0.0.1:" + TestInstall.freePort() + "/";
             listener.Prefixes.Add(url);
             listener.Start();
             new Thread(serve) { IsBackground = true }.Start();

@@ -30,15 +30,6 @@ public class LicensingTests
         Assert.Equal(LicenseStatus.Error, new LicenseInfo(licenseFile).licenseStatus);
     }
 
-    static int freePort()
-    {
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
-    }
-
     static string repositoryFile(string relativePath)
     {
         DirectoryInfo folder = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
@@ -51,7 +42,7 @@ public class LicensingTests
     public void ActivationCodeGoesToTheRefusingLicenceSiteAndInstallsNothing()
     {
         ConsoleMan consoleMan = TestInstall.start();
-        int port = freePort();
+        int port = TestInstall.freePort();
         using (Process site = Process.Start(new ProcessStartInfo("python3", "\"" + repositoryFile("stubs/licence_site.py") + "\" " + port) { UseShellExecute = false }))
         {
             try
@@ -104,7 +95,7 @@ public class LicensingTests
     [Fact]
     public void UnreachableLicenceSiteOffersTheDownloadLink()
     {
-        Licensing.LicenseSiteUrl = "http://127.0.0.1:" + freePort() + "/license";
+        Licensing.LicenseSiteUrl = "http://127.0.0.1:" + TestInstall.freePort() + "/license";
         string licenseFile = Path.GetTempFileName();
         File.Delete(licenseFile);
         string shownText = null;

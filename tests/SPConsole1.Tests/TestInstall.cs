@@ -48,6 +48,15 @@ static class TestInstall
         return consoleMan;
     }
 
+    public static int freePort()
+    {
+        System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        return port;
+    }
+
     static void copyFolder(string source, string dest)
     {
         Directory.CreateDirectory(dest);
