@@ -42,6 +42,7 @@ public class FormTests
 
         field<ToolStripMenuItem>(form, "TrayExitMenuItem").PerformClick();
         Assert.True(form.IsDisposed);
+        Assert.Null(field<NotifyIcon>(form, "notifyIcon1").Icon);
         Assert.EndsWith(";End destroy", File.ReadAllText(TestInstall.userDataPath + "ConsoleLog.csv").Trim());
     }
 

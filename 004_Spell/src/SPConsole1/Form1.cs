@@ -78,11 +78,13 @@ namespace SPConsole1
       try 
       {
 	  
-		// components owns the non-visual parts, including notifyIcon1, so disposing it also
-		// removes the tray icon.
+		// components owns the non-visual parts. Mono ignores the container given to the
+		// NotifyIcon, so notifyIcon1 is disposed on its own, which removes the tray icon.
 		if (disposing)
 			if (components != null)
 				components.Dispose();
+		if (disposing && notifyIcon1 != null)
+			notifyIcon1.Dispose();
 				
 	  }
 	  finally
