@@ -71,12 +71,15 @@ static class TestInstall
         savedValues = new Dictionary<string, object>();
         foreach (string name in new[] { "BasePath", "SkypePath" })
             savedValues[name] = Registry.GetValue(BaseKey, name, null);
-        AppDomain.CurrentDomain.ProcessExit += (s, e) =>
+        AppDomain.CurrentDomain.DomainUnload += (s, e) =>
         {
             foreach (KeyValuePair<string, object> value in savedValues)
             {
                 if (value.Value != null)
                     Registry.SetValue(BaseKey, value.Key, value.Value);
+                else
+                    using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Ursa Spelling", true))
+                        key.DeleteValue(value.Key, false);
             }
         };
     }
