@@ -140,6 +140,8 @@ public class LicensingTests
             rsaManager.encryptPrivate(source, &encrypted);
             uint length = rsaManager.dencryptPublic(encrypted, &decrypted);
             Assert.Equal((uint)source.Length, length);
+            // Disposed again by using: the keys must not be freed twice.
+            rsaManager.Dispose();
         }
         Assert.NotEqual(source, encrypted);
         Assert.Equal(source, decrypted);

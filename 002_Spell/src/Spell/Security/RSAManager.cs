@@ -34,7 +34,8 @@ namespace Spell.Security
         }
 
         /// <summary>
-        /// All three pointers start null, so releaseKeys frees only what was set.
+        /// All three pointers start null, so releaseKeys frees only what was set. releaseKeys sets
+        /// them back to null, so a second Dispose frees nothing twice.
         /// </summary>
         unsafe public RSAManager()
         {
@@ -47,12 +48,15 @@ namespace Spell.Security
         {
             if (privateKey != null)
                 freePtr(privateKey);
+            privateKey = null;
 
             if (publicKey != null)
                 freePtr(publicKey);
+            publicKey = null;
 
             if (modulus != null)
                 freePtr(modulus);
+            modulus = null;
         }
 
         /// <summary>
