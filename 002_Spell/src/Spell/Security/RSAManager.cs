@@ -61,20 +61,27 @@ namespace Spell.Security
 
         /// <summary>
         /// The manager takes ownership here because Dispose frees the pointer, so callers must not
-        /// free it themselves. The same applies to setPublicKey and setModulus.
+        /// free it themselves; a key it held before is freed. The same applies to setPublicKey and
+        /// setModulus.
         /// </summary>
         unsafe public void setPrivateKey(mpuint* aPrivateKey)
         {
+            if (privateKey != null && privateKey != aPrivateKey)
+                freePtr(privateKey);
             privateKey = aPrivateKey;
         }
 
         unsafe public void setPublicKey(mpuint* aPublicKey)
         {
+            if (publicKey != null && publicKey != aPublicKey)
+                freePtr(publicKey);
             publicKey = aPublicKey;
         }
 
         unsafe public void setModulus(mpuint* aModulus)
         {
+            if (modulus != null && modulus != aModulus)
+                freePtr(modulus);
             modulus = aModulus;
         }    
 
