@@ -25,6 +25,14 @@ namespace spell.messaging
             System.Console.WriteLine("Messager: reloadConfig library={0} enabled={1}",
                 Marshal.PtrToStringUni(libraryName), spellingEnabled != 0);
         }
+
+        public void destruct()
+        {
+            if (libraryName != IntPtr.Zero)
+                Marshal.FreeHGlobal(libraryName);
+            libraryName = IntPtr.Zero;
+            System.Console.WriteLine("Messager: destroyed");
+        }
     }
 
     public partial class MessagingMan
@@ -34,6 +42,12 @@ namespace spell.messaging
             Messager* messager = (Messager*)Marshal.AllocHGlobal(sizeof(Messager));
             *messager = new Messager();
             return messager;
+        }
+
+        static unsafe void Messager_dtor(Messager* messager)
+        {
+            messager->destruct();
+            Marshal.FreeHGlobal((IntPtr)messager);
         }
     }
 }

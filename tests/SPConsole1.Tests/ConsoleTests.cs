@@ -100,6 +100,8 @@ public class ConsoleTests
             consoleMan.disableSpelling();
             consoleMan.enableSpelling();
             consoleMan.reloadInnerConfigs();
+            spell.messaging.Locals.messagingMan.Dispose();
+            spell.messaging.Locals.messagingMan.Dispose();
         }
         finally
         {
@@ -110,7 +112,8 @@ public class ConsoleTests
         Assert.Equal(new[] {
             "Messager: enableSpelling library=" + library + " enabled=False",
             "Messager: enableSpelling library=" + library + " enabled=True",
-            "Messager: reloadConfig library=" + library + " enabled=True" },
+            "Messager: reloadConfig library=" + library + " enabled=True",
+            "Messager: destroyed" },
             output.ToString().Trim().Split(new[] { Environment.NewLine }, StringSplitOptions.None));
         Assert.True(consoleMan.getIsSpellingEnabled());
     }

@@ -27,12 +27,16 @@ namespace spell.messaging
             innerAppMessageWndList = new ArrayList();
            
 
-            // The native object is made here; reloadInnerConfigs dereferences it.
+            // The native object is made here; reloadInnerConfigs dereferences it, and ManFinalize
+            // destroys it.
             cppmessager = Messager_ctor();
         }
 
-        private void ManFinalize()
+        private unsafe void ManFinalize()
         {
+            if (cppmessager != null)
+                Messager_dtor(cppmessager);
+            cppmessager = null;
         }
 
         protected virtual void Dispose(bool disposing)
