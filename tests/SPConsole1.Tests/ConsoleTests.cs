@@ -25,6 +25,13 @@ public class ConsoleTests
         Assert.Equal(new object[] { "English", "Русский" }, languages.Items.Count == 2 ? new[] { languages.Items[0], languages.Items[1] } : null);
         Assert.Equal(1, languages.SelectedIndex);
         Assert.Contains(";Start", File.ReadAllText(TestInstall.userDataPath + "ConsoleLog.csv"));
+
+        // A user data folder without the version file is renewed from the install's UserData;
+        // when that fails, the start says why.
+        File.Delete(TestInstall.userDataPath + "version_2.3.nfo");
+        Directory.Move(TestInstall.appPath + "UserData", TestInstall.appPath + "UserData.moved");
+        Exception renewError = Assert.ThrowsAny<Exception>(() => new ConsoleMan().initialize());
+        Assert.Contains("UserData", renewError.Message);
     }
 
     [Fact]

@@ -178,6 +178,9 @@ public partial class ConsoleMan : IDisposable
             }
             catch (Exception)
             {
+                // A folder left half deleted or half copied must not be used: the start fails with
+                // the error.
+                throw;
             }
         }
 
