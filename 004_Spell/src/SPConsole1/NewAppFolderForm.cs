@@ -113,6 +113,7 @@ namespace SPConsole1
             Microsoft.Win32.RegistryKey regKey;
             regKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(installedAppsKeyName);
             sKeyNames = regKey.GetSubKeyNames();
+            regKey.Close();
             checkedListBox1.Items.AddRange(sKeyNames);
 
 
