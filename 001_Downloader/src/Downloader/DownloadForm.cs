@@ -361,7 +361,7 @@ namespace Downloader
     public partial class DownloadThreadClass
     {
         private System.ComponentModel.ISynchronizeInvoke _synch;
-        private int totalBytesReaded;
+        private Int64 totalBytesReaded;
 
         private DownloadForm FdownloadForm;
         private List<string> FURLs;

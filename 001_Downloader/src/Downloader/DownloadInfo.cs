@@ -7,11 +7,10 @@ namespace Downloader
         private int FfileDownloadPercent;
         private DownloadStatus FdownloadStatus;
         /// <summary>
-        /// Held as int, so the count wraps past about 2 GB; the form widens it to Int64 only after
-        /// reading it.
+        /// Held as Int64, the form's type for sizes, so counts past 2 GB do not wrap.
         /// </summary>
-        private int FtotalDownloadedBytes;
-        private int FcurrentFileLength;
+        private Int64 FtotalDownloadedBytes;
+        private Int64 FcurrentFileLength;
         private Exception Fexception;
 
         public DownloadStatus downloadStatus
@@ -35,13 +34,13 @@ namespace Downloader
             }
         }
 
-        public int totalDownloadedBytes
+        public Int64 totalDownloadedBytes
         {
             get { return FtotalDownloadedBytes; }
             set { FtotalDownloadedBytes = value; }
         }
 
-        public int currentFileLength
+        public Int64 currentFileLength
         {
             get { return FcurrentFileLength; }
             set { FcurrentFileLength = value; }

@@ -32,9 +32,9 @@ namespace Downloader
                     using (Stream input = response.GetResponseStream())
                     using (Stream output = FdownloadToCopyFile ? (Stream)new FileStream(FDestFiles[i], FileMode.Create) : new MemoryStream())
                     {
-                        FdownloadInfo.currentFileLength = (int)response.ContentLength;
+                        FdownloadInfo.currentFileLength = response.ContentLength;
                         byte[] data = new byte[dataArraySize];
-                        int fileBytesReaded = 0;
+                        long fileBytesReaded = 0;
                         int readed;
                         while (!FneedCancel && (readed = input.Read(data, 0, dataArraySize)) > 0)
                         {
