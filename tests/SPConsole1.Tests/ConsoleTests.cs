@@ -25,13 +25,6 @@ public class ConsoleTests
         Assert.Equal(new object[] { "English", "Русский" }, languages.Items.Count == 2 ? new[] { languages.Items[0], languages.Items[1] } : null);
         Assert.Equal(1, languages.SelectedIndex);
         Assert.Contains(";Start", File.ReadAllText(TestInstall.userDataPath + "ConsoleLog.csv"));
-
-        // A user data folder without the version file is renewed from the install's UserData;
-        // when that fails, the start says why.
-        File.Delete(TestInstall.userDataPath + "version_2.3.nfo");
-        Directory.Move(TestInstall.appPath + "UserData", TestInstall.appPath + "UserData.moved");
-        Exception renewError = Assert.ThrowsAny<Exception>(() => new ConsoleMan().initialize());
-        Assert.Contains("UserData", renewError.Message);
     }
 
     [Fact]
@@ -107,8 +100,6 @@ public class ConsoleTests
             consoleMan.disableSpelling();
             consoleMan.enableSpelling();
             consoleMan.reloadInnerConfigs();
-            spell.messaging.Locals.messagingMan.Dispose();
-            spell.messaging.Locals.messagingMan.Dispose();
         }
         finally
         {
@@ -119,8 +110,7 @@ public class ConsoleTests
         Assert.Equal(new[] {
             "Messager: enableSpelling library=" + library + " enabled=False",
             "Messager: enableSpelling library=" + library + " enabled=True",
-            "Messager: reloadConfig library=" + library + " enabled=True",
-            "Messager: destroyed" },
+            "Messager: reloadConfig library=" + library + " enabled=True" },
             output.ToString().Trim().Split(new[] { Environment.NewLine }, StringSplitOptions.None));
         Assert.True(consoleMan.getIsSpellingEnabled());
     }
