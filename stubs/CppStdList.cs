@@ -1,6 +1,6 @@
-// Stand-in for the C++ standard library that the native bridge (003_Spell) was linked with:
-// the std::list of listener pointers and its helpers, laid out as b.maninst.cs reads them
-// (32-bit: pointers are 4 bytes). Only what b.maninst.cs uses is here.
+// Stand-in for the C++ standard library that the native bridge was linked with:
+// the std::list of listener pointers and its helpers, laid out as Module1.NativeBridge.cs reads them
+// (32-bit: pointers are 4 bytes). Only what Module1.NativeBridge.cs uses is here.
 using System.Runtime.InteropServices;
 
 namespace std

@@ -1,5 +1,6 @@
 // Stand-in for the MSVC C runtime's managed start-up (the mixed-mode module's load, exit and
-// handle state) that Module1 in 003_Spell reads. Only what b.maninst.cs uses is here.
+// handle state) that the native bridge (Module1) reads. Only what Module1.NativeBridge.cs uses
+// is here.
 using System;
 using System.Runtime.InteropServices;
 
