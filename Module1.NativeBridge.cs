@@ -15,22 +15,22 @@ internal partial class Module1
     internal static int exitGuard;
 
     [FixedAddressValueType()]
-    internal static b.Progress.State importState;
+    internal static CrtImplementationDetails.Progress.State importState;
 
     [FixedAddressValueType()]
     internal static bool unloadRegistered;
 
     [FixedAddressValueType()]
-    internal static b.Progress.State exitState;
+    internal static CrtImplementationDetails.Progress.State exitState;
 
     [FixedAddressValueType()]
     internal static int unloadEventCount;
 
     [FixedAddressValueType()]
-    internal static b.Progress.State loadState;
+    internal static CrtImplementationDetails.Progress.State loadState;
 
     [FixedAddressValueType()]
-    internal static b.Progress.State unloadState;
+    internal static CrtImplementationDetails.Progress.State unloadState;
 
     [FixedAddressValueType()]
     internal unsafe static void* handleCookie;
@@ -103,12 +103,12 @@ internal partial class Module1
     [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static std.i* AssignIterator(std.i* p0, std.i* p1);
+    public unsafe extern static std._Yarn* AssignIterator(std._Yarn* p0, std._Yarn* p1);
 
     [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static void DestroyIterator(std.i* p0);
+    public unsafe extern static void DestroyIterator(std._Yarn* p0);
 
     [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.Cdecl)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
@@ -158,7 +158,7 @@ internal partial class Module1
     [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
     [SuppressUnmanagedCodeSecurity()]
-    public unsafe extern static std.i* AssignIteratorFromString(std.i* p0, sbyte* p1);
+    public unsafe extern static std._Yarn* AssignIteratorFromString(std._Yarn* p0, sbyte* p1);
 
     [DllImport("SpellNative.dll", SetLastError=true, CallingConvention=CallingConvention.ThisCall)]
     [MethodImpl( MethodImplOptions.Unmanaged)]
@@ -256,7 +256,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool ShouldRunNativeCleanup()
     {
-        return (dy() && !bl) || (dz() && !bn && (__native_startup_state == __enative_startup_state.__uninitialized));
+        return (IsDefaultDomain() && !domainNativeInitialized) || (IsInDllMain() && !defaultDomainInitialized && (__native_startup_state == __enative_startup_state.__uninitialized));
     }
 
     internal static void ResetUnloadEventCount()
@@ -294,16 +294,16 @@ internal partial class Module1
         importState = 0;
     }
 
-    internal unsafe static void ReportDefaultDomainLoadFailure(b.LanguageSupport* support)
+    internal unsafe static void ReportDefaultDomainLoadFailure(CrtImplementationDetails.LanguageSupport* support)
     {
         // The handle must already hold a GCHandle from AllocGcHandle; only the message text is
         // changed here.
         SetNativeErrorMessage((NativeHandle*)support, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        eb();
+        InitializeDefaultDomain();
     }
 
     [DebuggerStepThrough()]
-    internal unsafe static void RegisterUnloadEvents(b.LanguageSupport* support)
+    internal unsafe static void RegisterUnloadEvents(CrtImplementationDetails.LanguageSupport* support)
     {
         SetNativeErrorMessage((NativeHandle*)support, "The C++ module failed to load during registration for the unload events.\n");
         RegisterUnloadHandler(OnAppDomainUnload);
@@ -316,17 +316,17 @@ internal partial class Module1
 
     internal unsafe static int RunProcessExit(void* cookie)
     {
-        // Exit callbacks run first; _cexit and the reset to __uninitialized happen only if br is
-        // set, so native state is torn down once.
+        // Exit callbacks run first; _cexit and the reset to __uninitialized happen only if
+        // crtStartedByModule is set, so native state is torn down once.
         _exit_callback();
-        bl = false;
-        if(br)
+        domainNativeInitialized = false;
+        if(crtStartedByModule)
         {
             _cexit();
             __native_startup_state = __enative_startup_state.__uninitialized;
-            br = false;
+            crtStartedByModule = false;
         }
-        bn = false;
+        defaultDomainInitialized = false;
         return 0;
     }
 
@@ -338,26 +338,27 @@ internal partial class Module1
         // caller past exitGuard, even if the unload event fires more than once.
         if((unloadEventCount != 0) && (Interlocked.Exchange(ref exitGuard, 1) == 0))
         {
-            // Only the call that brings the shared count bo to zero runs the final teardown es().
-            bool lastUser = (Interlocked.Decrement(ref bo) == 0);
+            // Only the call that brings the shared count domainCount to zero runs the final
+            // teardown OnLastDomainUnloaded().
+            bool lastUser = (Interlocked.Decrement(ref domainCount) == 0);
             _app_exit_callback();
             if(lastUser)
-                es();
+                OnLastDomainUnloaded();
         }
     }
 
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     [DebuggerStepThrough()]
-    internal unsafe static void HandleUnloadFailure(b.LanguageSupport* support, System.Exception innerException)
+    internal unsafe static void HandleUnloadFailure(CrtImplementationDetails.LanguageSupport* support, System.Exception innerException)
     {
         // Cleanup runs inside its own try so a second failure is reported together with the first
         // one instead of replacing it.
         try
         {
-            bool lastUser = (Interlocked.Decrement(ref bo) == 0);
+            bool lastUser = (Interlocked.Decrement(ref domainCount) == 0);
             RunAppExitCallback();
             if(lastUser)
-                es();
+                OnLastDomainUnloaded();
         }
         catch (System.Exception badthing)
         {
@@ -371,7 +372,7 @@ internal partial class Module1
 
     [DebuggerStepThrough()]
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    internal unsafe static void LoadNativeModule(b.LanguageSupport* support)
+    internal unsafe static void LoadNativeModule(CrtImplementationDetails.LanguageSupport* support)
     {
         bool flag = false;
         RuntimeHelpers.PrepareConstrainedRegions();
@@ -387,21 +388,21 @@ internal partial class Module1
                 // Done in a finally inside a constrained region, so the increment and the flag are
                 // set together even if a thread abort comes in; the catch blocks use the flag to
                 // decide whether to undo the increment.
-                Interlocked.Increment(ref bo);
+                Interlocked.Increment(ref domainCount);
                 flag = true;
             }
             // Before this call the error message is set, so any failure is reported with the text
             // that matches this stage.
-            ep(support);
+            InitializeNative(support);
         }
         catch (System.Exception caughtExc)
         {
             // The count is undone only if it was raised, so a failure before the increment does
-            // not drop bo below its true value.
+            // not drop domainCount below its true value.
             if(flag)
                 HandleUnloadFailure(support, caughtExc);
-            // The message is read from the GC handle set before ep ran, then reported along with
-            // the caught exception.
+            // The message is read from the GC handle set before InitializeNative ran, then reported
+            // along with the caught exception.
             ReportFatalError(GetNativeErrorMessage((NativeHandle*)support), caughtExc);
         }
         catch
@@ -412,13 +413,13 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static b.LanguageSupport* AllocateNativeSupport(b.LanguageSupport* _this)
+    internal unsafe static CrtImplementationDetails.LanguageSupport* AllocateNativeSupport(CrtImplementationDetails.LanguageSupport* _this)
     {
         AllocGcHandle((NativeHandle*)_this);
         return _this;
     }
 
-    internal unsafe static void ReleaseNativeSupport(b.LanguageSupport* _this)
+    internal unsafe static void ReleaseNativeSupport(CrtImplementationDetails.LanguageSupport* _this)
     {
         FreeGcHandle((NativeHandle*)_this);
     }
@@ -477,7 +478,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool HasNativeHandle()
     {
-        return fj() != null;
+        return GetDomainHandleValue() != null;
     }
 
     [DebuggerStepThrough()]
@@ -489,7 +490,7 @@ internal partial class Module1
         {
             object handleValue = new object();
             handleCookie = (void*)IntPtr.Zero;
-            fi(handleValue);
+            SetDomainHandleValue(handleValue);
             referenceCount = 0;
         }
         referenceCount = referenceCount + 1;
@@ -506,12 +507,13 @@ internal partial class Module1
     [DebuggerStepThrough()]
     internal static void ReleaseNativeHandle()
     {
-        // Must be paired one-for-one with EnsureNativeHandle; fk() runs only when the count
-        // reaches exactly zero, so an extra release sends the count negative and it never runs.
+        // Must be paired one-for-one with EnsureNativeHandle; ClearDomainHandleValue() runs only
+        // when the count reaches exactly zero, so an extra release sends the count negative and it
+        // never runs.
         referenceCount = referenceCount - 1;
         if(referenceCount == 0)
         {
-            fk();
+            ClearDomainHandleValue();
         }
     }
 
@@ -527,10 +529,10 @@ internal partial class Module1
             // 128 bytes give 32 slots of 4-byte function pointers (128 / 4 = 32), matching the
             // size of 32 set below; the pointer is stored encoded.
             IntPtr block = Marshal.AllocHGlobal(128);
-            cq = (delegate*<void>*)_encode_pointer(block.ToPointer());
+            __onexitbegin_m = (delegate*<void>*)_encode_pointer(block.ToPointer());
             // Begin and end start equal, meaning the exit list is empty.
-            cr = cq;
-            cp = 32u;
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size_m = 32u;
             status = 1;
         }
         return status;
@@ -554,7 +556,7 @@ internal partial class Module1
     [DebuggerStepThrough()]
     internal static ModuleHandle GetThisModuleHandle()
     {
-        return typeof(b.ThisModule).Module.ModuleHandle;
+        return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
     }
 
     [DebuggerStepThrough()]
@@ -832,7 +834,7 @@ internal partial class Module1
 
     internal unsafe static void* DestroyMenuItem(Spell.Menu.NCMenuItem* pThis, uint flags)
     {
-        gk(pThis);
+        MenuItemDestructor(pThis);
         // Bit 0 of flags selects deleting the native memory as well as running the cleanup;
         // without it the object is only cleaned up and the caller keeps ownership.
         if((flags & 1u) != 0u)
@@ -844,7 +846,7 @@ internal partial class Module1
 
     internal unsafe static void* DestroyContextMenu(Spell.Menu.NCContextMenu* pThis, uint flags)
     {
-        he(pThis);
+        ContextMenuDestructor(pThis);
         if((flags & 1u) != 0u)
         {
             delete((void*)pThis);
@@ -852,65 +854,65 @@ internal partial class Module1
         return (void*)pThis;
     }
 
-    internal unsafe static std.v.z* ListInsertBefore(std.v* _this, std.v.z* _Result)
+    internal unsafe static std.list.iterator* ListInsertBefore(std.list* _this, std.list.iterator* _Result)
     {
         // Inserting before the head's next node puts the new item at the front.
-        EmplaceNode(_Result, *GetNodeHandle(*(std.aj._Node**)((uint)_this + 20)), _this);
+        EmplaceNode(_Result, *GetNodeHandle(*(std._List_nod._Node**)((uint)_this + 20)), _this);
         return _Result;
     }
 
-    internal unsafe static std.v.z* ListInsertHead(std.v* _this, std.v.z* _Result)
+    internal unsafe static std.list.iterator* ListInsertHead(std.list* _this, std.list.iterator* _Result)
     {
         int address = (int)_this;
         int p = address + 20;
         // An iterator placed at the head node itself stands for the end position.
-        EmplaceNode(_Result, *(std.aj._Node**)p, _this);
+        EmplaceNode(_Result, *(std._List_nod._Node**)p, _this);
         return _Result;
     }
 
-    internal unsafe static Spell.Menu.MenuItemListener** GetListItemListener(std.v.z* _this)
+    internal unsafe static Spell.Menu.MenuItemListener** GetListItemListener(std.list.iterator* _this)
     {
-        Spell.Menu.MenuItemListener** result = DereferenceListItem((std.v.w*)_this);
+        Spell.Menu.MenuItemListener** result = DereferenceListItem((std.list.const_iterator*)_this);
         return result;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool IteratorNotEqual(std.v.w* _this, std.v.w* _Right)
+    internal unsafe static bool IteratorNotEqual(std.list.const_iterator* _this, std.list.const_iterator* _Right)
     {
         bool result = !IteratorEquals(_this, _Right);
         return result;
     }
 
-    internal unsafe static void ClearListBase(std.ah* _this)
+    internal unsafe static void ClearListBase(std._List_val* _this)
     {
-        DestroyListHead((std.ai*)_this);
+        DestroyListHead((std._List_ptr*)_this);
     }
 
-    internal unsafe static void DestroyListHead(std.ai* listHead)
+    internal unsafe static void DestroyListHead(std._List_ptr* listHead)
     {
-        DestroyListNodes((std.aj*)listHead);
+        DestroyListNodes((std._List_nod*)listHead);
     }
 
-    internal unsafe static void DestroyListNodes(std.aj* pThis)
+    internal unsafe static void DestroyListNodes(std._List_nod* pThis)
     {
-        il((std.ak*)pThis);
+        FreeContainerAux((std._Container_base_aux_alloc_real*)pThis);
     }
 
-    internal unsafe static std.aj._Node** GetNodeHandle(std.aj._Node* _Pnode)
+    internal unsafe static std._List_nod._Node** GetNodeHandle(std._List_nod._Node* _Pnode)
     {
-        return (std.aj._Node**)_Pnode;
+        return (std._List_nod._Node**)_Pnode;
     }
 
-    internal unsafe static void ClearList(std.v* _this)
+    internal unsafe static void ClearList(std.list* _this)
     {
         // Frees the nodes first, then the head node at offset 20, and zeroes the head pointer so
         // it is not used again.
         ClearNodes(_this);
         int address = (int)_this;
         int p = address + 12;
-        DestroyNodePtr((std.an*)p, GetNodeHandle(*(std.aj._Node**)((uint)_this + 20)));
-        DestroyNodePtr((std.an*)((uint)_this + 12), GetNodeNext(*(std.aj._Node**)((uint)_this + 20)));
-        FreeNode((std.am*)((uint)_this + 8), *(std.aj._Node**)((uint)_this + 20), 1u);
+        DestroyNodePtr((std.nodeptr_allocator*)p, GetNodeHandle(*(std._List_nod._Node**)((uint)_this + 20)));
+        DestroyNodePtr((std.nodeptr_allocator*)((uint)_this + 12), GetNodeNext(*(std._List_nod._Node**)((uint)_this + 20)));
+        FreeNode((std.node_allocator*)((uint)_this + 8), *(std._List_nod._Node**)((uint)_this + 20), 1u);
         int headAddress = (int)_this;
         int p0 = headAddress + 20;
         *(int*)p0 = 0;
@@ -927,19 +929,19 @@ internal partial class Module1
         return pThis;
     }
 
-    internal unsafe static std.v.z* EmplaceNode(std.v.z* _this, std.aj._Node* _Pnode, std.v* _Plist)
+    internal unsafe static std.list.iterator* EmplaceNode(std.list.iterator* _this, std._List_nod._Node* _Pnode, std.list* _Plist)
     {
-        InitListIterator((std.v.w*)_this, _Pnode, _Plist);
+        InitListIterator((std.list.const_iterator*)_this, _Pnode, _Plist);
         return _this;
     }
 
-    internal unsafe static std.v.z* AdvanceListItem(std.v.z* pThis)
+    internal unsafe static std.list.iterator* AdvanceListItem(std.list.iterator* pThis)
     {
-        IncrementIterator((std.v.w*)pThis);
+        IncrementIterator((std.list.const_iterator*)pThis);
         return pThis;
     }
 
-    internal unsafe static Spell.Menu.MenuItemListener** DereferenceListItem(std.v.w* _this)
+    internal unsafe static Spell.Menu.MenuItemListener** DereferenceListItem(std.list.const_iterator* _this)
     {
         // Checks the iterator is bound, then that it is not at the list head stored at offset 20,
         // which marks the end; either fault goes to the invalid-parameter handler.
@@ -947,7 +949,7 @@ internal partial class Module1
             _invalid_parameter_noinfo();
         int address = (int)_this;
         int p = address + 4;
-        int containerAddress = (int)fy((std._Iterator_base_aux*)_this);
+        int containerAddress = (int)GetIteratorContainer((std._Iterator_base_aux*)_this);
         int p0 = containerAddress + 20;
         if(*(int*)p == *(int*)p0)
             _invalid_parameter_noinfo();
@@ -955,11 +957,11 @@ internal partial class Module1
         int p1 = nodeAddress + 4;
         // The stored value sits at offset 8 of a node, after the next link at 0 and the previous
         // link at 4.
-        return GetNodeValue(*(std.aj._Node**)p1);
+        return GetNodeValue(*(std._List_nod._Node**)p1);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
-    internal unsafe static bool IteratorEquals(std.v.w* _this, std.v.w* _Right)
+    internal unsafe static bool IteratorEquals(std.list.const_iterator* _this, std.list.const_iterator* _Right)
     {
         // Iterators from different containers, or an unbound one, go to the invalid-parameter
         // handler before the node fields at offset 4 are compared.
@@ -973,77 +975,77 @@ internal partial class Module1
         return result;
     }
 
-    internal unsafe static std.aj._Node** GetNodeNext(std.aj._Node* _Pnode)
+    internal unsafe static std._List_nod._Node** GetNodeNext(std._List_nod._Node* _Pnode)
     {
         int address = (int)_Pnode;
         int p = address + 4;
-        return (std.aj._Node**)p;
+        return (std._List_nod._Node**)p;
     }
 
-    internal unsafe static Spell.Menu.MenuItemListener** GetNodeValue(std.aj._Node* _Pnode)
+    internal unsafe static Spell.Menu.MenuItemListener** GetNodeValue(std._List_nod._Node* _Pnode)
     {
         int address = (int)_Pnode;
         int p = address + 8;
         return (Spell.Menu.MenuItemListener**)p;
     }
 
-    internal unsafe static void ClearNodes(std.v* pThis)
+    internal unsafe static void ClearNodes(std.list* pThis)
     {
         // Remembers the first real node, then points the head's links at itself and sets the size
         // at offset 24 to zero, so the list reads as empty before any node is freed.
-        std.aj._Node* _Pnode = *GetNodeHandle(*(std.aj._Node**)((uint)pThis + 20));
+        std._List_nod._Node* _Pnode = *GetNodeHandle(*(std._List_nod._Node**)((uint)pThis + 20));
         int address = (int)pThis;
         int p = address + 20;
-        *GetNodeHandle(*(std.aj._Node**)p) = *(std.aj._Node**)((uint)pThis + 20);
+        *GetNodeHandle(*(std._List_nod._Node**)p) = *(std._List_nod._Node**)((uint)pThis + 20);
         int nextAddress = (int)pThis;
         int p0 = nextAddress + 20;
-        *GetNodeNext(*(std.aj._Node**)p0) = *(std.aj._Node**)((uint)pThis + 20);
+        *GetNodeNext(*(std._List_nod._Node**)p0) = *(std._List_nod._Node**)((uint)pThis + 20);
         int sizeAddress = (int)pThis;
         int p1 = sizeAddress + 24;
         *(int*)p1 = 0;
         // Frees nodes until the walk comes back to the head; the next link is read before each
         // node is freed.
-        while(_Pnode != *(std.aj._Node**)((uint)pThis + 20))
+        while(_Pnode != *(std._List_nod._Node**)((uint)pThis + 20))
         {
-            std.aj._Node* _Pnext = *GetNodeHandle(_Pnode);
-            FreeNodeHandle((std.am*)((uint)pThis + 8), _Pnode);
-            FreeNode((std.am*)((uint)pThis + 8), _Pnode, 1u);
+            std._List_nod._Node* _Pnext = *GetNodeHandle(_Pnode);
+            FreeNodeHandle((std.node_allocator*)((uint)pThis + 8), _Pnode);
+            FreeNode((std.node_allocator*)((uint)pThis + 8), _Pnode, 1u);
             _Pnode = _Pnext;
         }
     }
 
-    internal unsafe static void FreeAllocatedBlock(std.al* allocator, std._Aux_cont* _Ptr, uint count)
+    internal unsafe static void FreeAllocatedBlock(std.aux_allocator* allocator, std._Aux_cont* _Ptr, uint count)
     {
         delete((void*)_Ptr);
     }
 
-    internal unsafe static void FreeNode(std.am* allocator, std.aj._Node* _Ptr, uint count)
+    internal unsafe static void FreeNode(std.node_allocator* allocator, std._List_nod._Node* _Ptr, uint count)
     {
         delete((void*)_Ptr);
     }
 
-    internal unsafe static std.aj._Node* AllocateNodes(std.am* allocator, uint _Count)
+    internal unsafe static std._List_nod._Node* AllocateNodes(std.node_allocator* allocator, uint _Count)
     {
-        std.aj._Node* result = jp(_Count, 0);
+        std._List_nod._Node* result = AllocateNodeArray(_Count, 0);
         return result;
     }
 
-    internal unsafe static void ConstructNodePtr(std.an* allocator, std.aj._Node** _Ptr, std.aj._Node** _Val)
+    internal unsafe static void ConstructNodePtr(std.nodeptr_allocator* allocator, std._List_nod._Node** _Ptr, std._List_nod._Node** _Val)
     {
         ConstructNodePtrValue(_Ptr, _Val);
     }
 
-    internal unsafe static void DestroyNodePtr(std.an* allocator, std.aj._Node** _Ptr)
+    internal unsafe static void DestroyNodePtr(std.nodeptr_allocator* allocator, std._List_nod._Node** _Ptr)
     {
         DestroyNodePtrValue(_Ptr);
     }
 
-    internal unsafe static std.v.w* InitListIterator(std.v.w* _this, std.aj._Node* _Pnode, std.v* _Plist)
+    internal unsafe static std.list.const_iterator* InitListIterator(std.list.const_iterator* _this, std._List_nod._Node* _Pnode, std.list* _Plist)
     {
-        InitListProxy((std.ao*)_this);
+        InitListProxy((std.list_iterator_base*)_this);
         int address = (int)_this;
         int p = address + 4;
-        *(std.aj._Node**)p = _Pnode;
+        *(std._List_nod._Node**)p = _Pnode;
         // A null list goes to the invalid-parameter handler; the node pointer is already stored by
         // then.
         if(_Plist == null)
@@ -1052,13 +1054,13 @@ internal partial class Module1
         return _this;
     }
 
-    internal unsafe static std.v.w* IncrementIterator(std.v.w* _this)
+    internal unsafe static std.list.const_iterator* IncrementIterator(std.list.const_iterator* _this)
     {
         if(!IsIteratorValid((std._Iterator_base_aux*)_this))
             _invalid_parameter_noinfo();
         int address = (int)_this;
         int p = address + 4;
-        int containerAddress = (int)fy((std._Iterator_base_aux*)_this);
+        int containerAddress = (int)GetIteratorContainer((std._Iterator_base_aux*)_this);
         int p0 = containerAddress + 20;
         if(*(int*)p == *(int*)p0)
             _invalid_parameter_noinfo();
@@ -1066,31 +1068,31 @@ internal partial class Module1
         int p1 = targetAddress + 4;
         int sourceAddress = (int)_this;
         int p2 = sourceAddress + 4;
-        *(std.aj._Node**)p1 = *GetNodeHandle(*(std.aj._Node**)p2);
+        *(std._List_nod._Node**)p1 = *GetNodeHandle(*(std._List_nod._Node**)p2);
         return _this;
     }
 
-    internal unsafe static std.aj._Node* GetIteratorNode(std.v.w* _this)
+    internal unsafe static std._List_nod._Node* GetIteratorNode(std.list.const_iterator* _this)
     {
         int address = (int)_this;
         int p = address + 4;
-        std.aj._Node* result = *(std.aj._Node**)p;
+        std._List_nod._Node* result = *(std._List_nod._Node**)p;
         return result;
     }
 
-    internal unsafe static std.ao* InitListProxy(std.ao* pThis)
+    internal unsafe static std.list_iterator_base* InitListProxy(std.list_iterator_base* pThis)
     {
-        InitIteratorBaseProxy((std.ap*)pThis);
+        InitIteratorBaseProxy((std.iterator_base*)pThis);
         return pThis;
     }
 
-    internal unsafe static std.ap* InitIteratorBaseProxy(std.ap* pThis)
+    internal unsafe static std.iterator_base* InitIteratorBaseProxy(std.iterator_base* pThis)
     {
         InitIteratorBase((std._Iterator_base_aux*)pThis);
         return pThis;
     }
 
-    internal unsafe static uint GetListMaxSize(std.v* pThis)
+    internal unsafe static uint GetListMaxSize(std.list* pThis)
     {
         uint result = GetMaxAllocCount((std.Holder*)((uint)pThis + 16));
         return result;
@@ -1101,7 +1103,7 @@ internal partial class Module1
         ConstructListenerPtrValue(_Ptr, _Val);
     }
 
-    internal unsafe static void FreeNodeHandle(std.am* pThis, std.aj._Node* _Ptr)
+    internal unsafe static void FreeNodeHandle(std.node_allocator* pThis, std._List_nod._Node* _Ptr)
     {
         DestroyNodeValue(_Ptr);
     }
@@ -1123,33 +1125,33 @@ internal partial class Module1
         return result;
     }
 
-    internal unsafe static std._Aux_cont* AllocateContainerAux(std.al* pThis, uint _Count)
+    internal unsafe static std._Aux_cont* AllocateContainerAux(std.aux_allocator* pThis, uint _Count)
     {
-        std._Aux_cont* result = jw(_Count, 0);
+        std._Aux_cont* result = AllocateAuxArray(_Count, 0);
         return result;
     }
 
-    internal unsafe static std.an* AssignAllocatorRef(std.an* pThis, std.Holder* other)
+    internal unsafe static std.nodeptr_allocator* AssignAllocatorRef(std.nodeptr_allocator* pThis, std.Holder* other)
     {
         return pThis;
     }
 
-    internal unsafe static void ConstructNodePtrValue(std.aj._Node** _Ptr, std.aj._Node** _Val)
+    internal unsafe static void ConstructNodePtrValue(std._List_nod._Node** _Ptr, std._List_nod._Node** _Val)
     {
         void* place = _Ptr;
         // Placement construction into the given slot, copying one 4-byte pointer value.
-        std.aj._Node** slot = (std.aj._Node**)AllocatePlacement(4u, place);
+        std._List_nod._Node** slot = (std._List_nod._Node**)AllocatePlacement(4u, place);
         if(slot != null)
         {
             *(int*)slot = *(int*)_Val;
         }
     }
 
-    internal unsafe static void DestroyNodePtrValue(std.aj._Node** _Ptr)
+    internal unsafe static void DestroyNodePtrValue(std._List_nod._Node** _Ptr)
     {
     }
 
-    internal unsafe static std.am* AssignAllocatorPtr(std.am* pThis, std.Holder* other)
+    internal unsafe static std.node_allocator* AssignAllocatorPtr(std.node_allocator* pThis, std.Holder* other)
     {
         return pThis;
     }
@@ -1164,11 +1166,11 @@ internal partial class Module1
         }
     }
 
-    internal unsafe static void DestroyNodeValue(std.aj._Node* _Ptr)
+    internal unsafe static void DestroyNodeValue(std._List_nod._Node* _Ptr)
     {
     }
 
-    internal unsafe static std.al* AssignAllocatorAlt(std.al* pThis, std.Holder* other)
+    internal unsafe static std.aux_allocator* AssignAllocatorAlt(std.aux_allocator* pThis, std.Holder* other)
     {
         return pThis;
     }

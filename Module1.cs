@@ -32,14 +32,14 @@ internal partial class Module1
         *(int*)p = 0;
 
         // The list owns an auxiliary block pointing back at it and a head node linked to itself.
-        std.v* list = (std.v*)(address + 8);
-        std._Aux_cont* aux = AllocateContainerAux((std.al*)((int)list + 4), 1u);
+        std.list* list = (std.list*)(address + 8);
+        std._Aux_cont* aux = AllocateContainerAux((std.aux_allocator*)((int)list + 4), 1u);
         SetContainerBase(aux, (std._Container_base_aux*)list);
         *(std._Aux_cont**)list = aux;
-        std.aj._Node* head = AllocateNodes((std.am*)((int)list + 8), 1u);
-        ConstructNodePtr((std.an*)((int)list + 12), GetNodeHandle(head), &head);
-        ConstructNodePtr((std.an*)((int)list + 12), GetNodeNext(head), &head);
-        *(std.aj._Node**)((int)list + 20) = head;
+        std._List_nod._Node* head = AllocateNodes((std.node_allocator*)((int)list + 8), 1u);
+        ConstructNodePtr((std.nodeptr_allocator*)((int)list + 12), GetNodeHandle(head), &head);
+        ConstructNodePtr((std.nodeptr_allocator*)((int)list + 12), GetNodeNext(head), &head);
+        *(std._List_nod._Node**)((int)list + 20) = head;
         *(int*)((int)list + 24) = 0;
         return _this;
     }
@@ -49,12 +49,12 @@ internal partial class Module1
     /// </summary>
     internal unsafe static void HandleMenuItemClick(Spell.Menu.NCMenuItem* item)
     {
-        std.v* list = (std.v*)((int)item + 8);
-        std.v.z current;
-        std.v.z end;
+        std.list* list = (std.list*)((int)item + 8);
+        std.list.iterator current;
+        std.list.iterator end;
         ListInsertBefore(list, &current);
         ListInsertHead(list, &end);
-        while (IteratorNotEqual((std.v.w*)&current, (std.v.w*)&end))
+        while (IteratorNotEqual((std.list.const_iterator*)&current, (std.list.const_iterator*)&end))
         {
             MenuItemListener.onMenuItemClick(*GetListItemListener(&current), item);
             AdvanceListItem(&current);
@@ -65,11 +65,11 @@ internal partial class Module1
     /// The menu item's destructor: clears and frees its listener list and releases its
     /// ToolStripMenuItem. The container stays in the list so that other indices keep their place.
     /// </summary>
-    internal unsafe static void gk(Spell.Menu.NCMenuItem* item)
+    internal unsafe static void MenuItemDestructor(Spell.Menu.NCMenuItem* item)
     {
-        std.v* list = (std.v*)((int)item + 8);
+        std.list* list = (std.list*)((int)item + 8);
         ClearList(list);
-        ClearListBase((std.ah*)list);
+        ClearListBase((std._List_val*)list);
         DNMContainer container = Globals.dnmContainerList[*(int*)item];
         container.menuItem.Dispose();
         container.menuItem = null;
@@ -79,7 +79,7 @@ internal partial class Module1
     /// <summary>
     /// The context menu's destructor: releases its ContextMenuStrip.
     /// </summary>
-    internal unsafe static void he(Spell.Menu.NCContextMenu* menu)
+    internal unsafe static void ContextMenuDestructor(Spell.Menu.NCContextMenu* menu)
     {
         DNMContainer container = Globals.dnmContainerList[*(int*)menu];
         container.contextMenuStrip.Dispose();

@@ -7,42 +7,42 @@ namespace std
 {
   /// <summary>The list: proxy at 0, allocators at 4..16, head node at 20, size at 24.</summary>
   [StructLayout(LayoutKind.Sequential, Size = 28)]
-  internal struct v
+  internal struct list
   {
     /// <summary>Iterator: container proxy at 0, node at 4.</summary>
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct z { }
+    internal struct iterator { }
 
-    /// <summary>Const iterator, the same layout as z.</summary>
+    /// <summary>Const iterator, the same layout as iterator.</summary>
     [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct w { }
+    internal struct const_iterator { }
   }
 
   /// <summary>List node base (proxy, allocators).</summary>
   [StructLayout(LayoutKind.Sequential, Size = 12)]
-  internal struct aj
+  internal struct _List_nod
   {
     /// <summary>Node: next at 0, previous at 4, value at 8.</summary>
     [StructLayout(LayoutKind.Sequential, Size = 12)]
     internal struct _Node { }
   }
 
-  [StructLayout(LayoutKind.Sequential, Size = 20)] internal struct ah { }
-  [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct ai { }
+  [StructLayout(LayoutKind.Sequential, Size = 20)] internal struct _List_val { }
+  [StructLayout(LayoutKind.Sequential, Size = 16)] internal struct _List_ptr { }
   /// <summary>Container base that owns the auxiliary proxy block at offset 0.</summary>
-  [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct ak { }
+  [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct _Container_base_aux_alloc_real { }
   /// <summary>Allocators: empty, one byte each.</summary>
-  [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct al { }
-  [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct am { }
-  [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct an { }
-  /// <summary>Iterator base proxies: the container proxy pointer.</summary>
-  [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct ao { }
-  [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct ap { }
+  [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct aux_allocator { }
+  [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct node_allocator { }
+  [StructLayout(LayoutKind.Sequential, Size = 1)] internal struct nodeptr_allocator { }
+  /// <summary>Iterator bases: the container proxy pointer.</summary>
+  [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct list_iterator_base { }
+  [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct iterator_base { }
   /// <summary>Auxiliary proxy block: a pointer back to its container.</summary>
   [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct _Aux_cont { }
   [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct _Container_base_aux { }
   [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct _Iterator_base_aux { }
-  [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct i { }
+  [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct _Yarn { }
   /// <summary>std::exception: virtual table and message.</summary>
   [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct exception { }
 }
@@ -50,26 +50,26 @@ namespace std
 internal partial class Module1
 {
   /// <summary>Frees the container's auxiliary proxy block.</summary>
-  internal unsafe static void il(std.ak* pThis)
+  internal unsafe static void FreeContainerAux(std._Container_base_aux_alloc_real* pThis)
   {
-    FreeAllocatedBlock((std.al*)((int)pThis + 4), *(std._Aux_cont**)pThis, 1u);
+    FreeAllocatedBlock((std.aux_allocator*)((int)pThis + 4), *(std._Aux_cont**)pThis, 1u);
     *(int*)pThis = 0;
   }
 
   /// <summary>The container that an iterator belongs to, through its proxy.</summary>
-  internal unsafe static std._Container_base_aux* fy(std._Iterator_base_aux* _this)
+  internal unsafe static std._Container_base_aux* GetIteratorContainer(std._Iterator_base_aux* _this)
   {
     return GetContainerBase(*(std._Aux_cont**)_this);
   }
 
   /// <summary>Allocates _Count list nodes.</summary>
-  internal unsafe static std.aj._Node* jp(uint _Count, int hint)
+  internal unsafe static std._List_nod._Node* AllocateNodeArray(uint _Count, int hint)
   {
-    return (std.aj._Node*)Allocate(_Count * 12u);
+    return (std._List_nod._Node*)Allocate(_Count * 12u);
   }
 
   /// <summary>Allocates _Count proxy blocks.</summary>
-  internal unsafe static std._Aux_cont* jw(uint _Count, int hint)
+  internal unsafe static std._Aux_cont* AllocateAuxArray(uint _Count, int hint)
   {
     return (std._Aux_cont*)Allocate(_Count * 4u);
   }

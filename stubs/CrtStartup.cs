@@ -4,7 +4,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace b
+namespace CrtImplementationDetails
 {
   internal class Progress
   {
@@ -48,65 +48,65 @@ internal partial class Module1
   internal static uint __native_vcclrit_reason = uint.MaxValue;
 
   /// <summary>This domain's native part is initialised.</summary>
-  internal static bool bl;
+  internal static bool domainNativeInitialized;
   /// <summary>The default domain's native part is initialised.</summary>
-  internal static bool bn;
+  internal static bool defaultDomainInitialized;
   /// <summary>The C runtime was started by this module, so it is also ended by it.</summary>
-  internal static bool br;
+  internal static bool crtStartedByModule;
   /// <summary>The number of domains that use the module.</summary>
-  internal static int bo;
+  internal static int domainCount;
 
   /// <summary>The process exit list: its capacity, and its encoded begin and end.</summary>
-  internal static uint cp;
-  internal unsafe static delegate*<void>* cq;
-  internal unsafe static delegate*<void>* cr;
+  internal static uint __exit_list_size_m;
+  internal unsafe static delegate*<void>* __onexitbegin_m;
+  internal unsafe static delegate*<void>* __onexitend_m;
 
   static object domainHandleValue;
 
-  internal static bool dy()
+  internal static bool IsDefaultDomain()
   {
     return AppDomain.CurrentDomain.IsDefaultAppDomain();
   }
 
-  internal static bool dz()
+  internal static bool IsInDllMain()
   {
     return __native_dllmain_reason != uint.MaxValue;
   }
 
   /// <summary>Initialises the default domain: its exit list.</summary>
-  internal static void eb()
+  internal static void InitializeDefaultDomain()
   {
     _initatexit_app_domain();
-    bn = true;
+    defaultDomainInitialized = true;
   }
 
   /// <summary>Initialises the native part for this domain.</summary>
-  internal unsafe static void ep(b.LanguageSupport* support)
+  internal unsafe static void InitializeNative(CrtImplementationDetails.LanguageSupport* support)
   {
     __native_startup_state = __enative_startup_state.__initializing;
     _initatexit_m();
     __native_startup_state = __enative_startup_state.__initialized;
-    br = true;
-    bl = true;
+    crtStartedByModule = true;
+    domainNativeInitialized = true;
   }
 
   /// <summary>The last domain is gone: the process exit work runs.</summary>
-  internal unsafe static void es()
+  internal unsafe static void OnLastDomainUnloaded()
   {
     RunProcessExit(null);
   }
 
-  internal static void fi(object value)
+  internal static void SetDomainHandleValue(object value)
   {
     domainHandleValue = value;
   }
 
-  internal static object fj()
+  internal static object GetDomainHandleValue()
   {
     return domainHandleValue;
   }
 
-  internal static void fk()
+  internal static void ClearDomainHandleValue()
   {
     domainHandleValue = null;
   }
@@ -118,7 +118,7 @@ internal partial class Module1
 
   internal unsafe static void _exit_callback()
   {
-    runExitList(cq, cr);
+    runExitList(__onexitbegin_m, __onexitend_m);
   }
 
   /// <summary>Calls the registered functions from the last to the first.</summary>

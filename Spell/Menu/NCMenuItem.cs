@@ -4,14 +4,14 @@ namespace Spell.Menu
 {
   /// <summary>
   /// The native menu item as Module1 reads it: the index into Globals.dnmContainerList at offset
-  /// 0, the tag at offset 4 and the list of MenuItemListener pointers (a std.v) at offset 8.
+  /// 0, the tag at offset 4 and the list of MenuItemListener pointers (a std.list) at offset 8.
   /// </summary>
   [StructLayout(LayoutKind.Explicit, Size = 36)]
   public unsafe struct NCMenuItem
   {
     [FieldOffset(0)] public int index;
     [FieldOffset(4)] public int tag;
-    [FieldOffset(8)] internal std.v listeners;
+    [FieldOffset(8)] internal std.list listeners;
   }
 
   /// <summary>
