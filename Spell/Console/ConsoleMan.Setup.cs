@@ -54,11 +54,11 @@ public partial class ConsoleMan
         object appPathValue = Registry.GetValue(C_RegPath_BaseApp_Key, "SkypePath", null);
         if (appPathValue != null)
         {
-            communicationDllFileName = Path.GetDirectoryName(appPathValue.ToString()) + "\\" + С_INJ_DLL_Name;
+            communicationDllFileName = Path.GetDirectoryName(appPathValue.ToString()) + "\\" + C_INJ_DLL_Name;
         }
         loadConfiguredAppPathes(rootConfDoc.DocumentElement);
 
-        licenseFileName = rootConfElem.SelectSingleNode(С_LicenseFileNodePath).InnerText;
+        licenseFileName = rootConfElem.SelectSingleNode(C_LicenseFileNodePath).InnerText;
         Licensing.LicenseSiteUrl = rootConfElem.SelectSingleNode(C_LicenseSiteNodePath).InnerText;
         FlicenseInfo = new LicenseInfo(userAppDataPath + licenseFileName);
 

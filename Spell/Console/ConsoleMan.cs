@@ -55,11 +55,7 @@ public partial class ConsoleMan : IDisposable
 
     static string C_innerPreferencesFileName = "InnerPreferences.xml";
 
-    /// <summary>
-    /// Names that start with С_ use a Cyrillic letter, and a Latin C refers to a different
-    /// identifier.
-    /// </summary>
-    static string С_RunRegistryValueName = "UrsaSpellChecker";
+    static string C_RunRegistryValueName = "UrsaSpellChecker";
     /// <summary>
     /// The Run key appears in two forms. The full path is for Registry.GetValue/SetValue and the
     /// relative one for Registry.LocalMachine.OpenSubKey, so both must stay in sync.
@@ -74,19 +70,19 @@ public partial class ConsoleMan : IDisposable
     /// <summary>
     /// These XPaths are evaluated against rootConfElem.
     /// </summary>
-    static string С_LicenseFileNodePath = "/config/License/LicenseFile";
-    static string С_LicenseGetActCodeUrlNodePath = "/config/License/GetActCodePage";
-    static string С_ManualUrlNodePath = "/config/Help/ManualPage";
+    static string C_LicenseFileNodePath = "/config/License/LicenseFile";
+    static string C_LicenseGetActCodeUrlNodePath = "/config/License/GetActCodePage";
+    static string C_ManualUrlNodePath = "/config/Help/ManualPage";
 
-    static string С_ConfiguredApplicationsNodePath = "/root/AppPaths";
+    static string C_ConfiguredApplicationsNodePath = "/root/AppPaths";
 
-    static string С_AppPathNodePath = "./App/Path";
+    static string C_AppPathNodePath = "./App/Path";
 
     /// <summary>
     /// This file is expected next to the executable whose path loadConfiguredAppPathes reads from
     /// the registry.
     /// </summary>
-    static string С_INJ_DLL_Name = "riched20.dll";
+    static string C_INJ_DLL_Name = "riched20.dll";
 
     static string C_Lang_LanguageNameParam = "ConsoleLanguageName";
     /// <summary>
@@ -237,7 +233,7 @@ public partial class ConsoleMan : IDisposable
         {
             path_str = path_obj.ToString();
 
-            if (!File.Exists(Path.GetDirectoryName(path_str) + "\\" + С_INJ_DLL_Name))
+            if (!File.Exists(Path.GetDirectoryName(path_str) + "\\" + C_INJ_DLL_Name))
             {
                 shouldReinstallApp = true;
             }
@@ -390,7 +386,7 @@ public partial class ConsoleMan : IDisposable
 
         object res1 = null;
 
-        res1 = Registry.GetValue(C_RunRegistryPath, С_RunRegistryValueName, null);
+        res1 = Registry.GetValue(C_RunRegistryPath, C_RunRegistryValueName, null);
 
         if (res1 != null)
         {
@@ -415,14 +411,14 @@ public partial class ConsoleMan : IDisposable
 
         if (autoStart != 0)
         {
-            Registry.SetValue(C_RunRegistryPath, С_RunRegistryValueName, System.Windows.Forms.Application.ExecutablePath);
+            Registry.SetValue(C_RunRegistryPath, C_RunRegistryValueName, System.Windows.Forms.Application.ExecutablePath);
         }
         else
         {
             winRegKey = Registry.LocalMachine.OpenSubKey(C_RunRegistryPath_WithoutLocalMachine, true);
             if (winRegKey != null)
             {
-                winRegKey.DeleteValue(С_RunRegistryValueName, false);
+                winRegKey.DeleteValue(C_RunRegistryValueName, false);
                 winRegKey.Close();
             }
         }
@@ -508,7 +504,7 @@ public partial class ConsoleMan : IDisposable
         {
 
             // A missing node or a failed launch ends up in the same message box.
-            prURL = (rootConfElem.SelectSingleNode(ConsoleMan.С_LicenseGetActCodeUrlNodePath)).InnerText;
+            prURL = (rootConfElem.SelectSingleNode(ConsoleMan.C_LicenseGetActCodeUrlNodePath)).InnerText;
             Process.Start(prURL);
         }
         catch (Exception e)
@@ -657,7 +653,7 @@ public partial class ConsoleMan : IDisposable
 
         try
         {
-            prURL = (rootConfElem.SelectSingleNode(ConsoleMan.С_ManualUrlNodePath)).InnerText;
+            prURL = (rootConfElem.SelectSingleNode(ConsoleMan.C_ManualUrlNodePath)).InnerText;
             Process.Start(prURL);
         }
         catch (Exception e)
