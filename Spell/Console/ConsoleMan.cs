@@ -35,7 +35,7 @@ namespace Spell.Console
 /// <summary>
 /// raise_OnShowBalloonTip passes the arguments on unchanged.
 /// </summary>
-public delegate void ShowBalloonTipEvent(int value0, string value1, string value2, ToolTipIcon value3);
+public delegate void ShowBalloonTipEvent(int timeout, string tipTitle, string tipText, ToolTipIcon tipIcon);
 
 public partial class ConsoleMan : IDisposable
 {
@@ -384,13 +384,11 @@ public partial class ConsoleMan : IDisposable
     {
         int res;
 
-        object res1 = null;
+        object runValue = Registry.GetValue(C_RunRegistryPath, C_RunRegistryValueName, null);
 
-        res1 = Registry.GetValue(C_RunRegistryPath, C_RunRegistryValueName, null);
-
-        if (res1 != null)
+        if (runValue != null)
         {
-            res = (res1.ToString().Equals(System.Windows.Forms.Application.ExecutablePath)) ? 1 : 0;
+            res = (runValue.ToString().Equals(System.Windows.Forms.Application.ExecutablePath)) ? 1 : 0;
         }
         else
         {
@@ -407,15 +405,13 @@ public partial class ConsoleMan : IDisposable
     public void setAutoStartToRegistry(int autoStart)
     {
 
-        RegistryKey winRegKey = null;
-
         if (autoStart != 0)
         {
             Registry.SetValue(C_RunRegistryPath, C_RunRegistryValueName, System.Windows.Forms.Application.ExecutablePath);
         }
         else
         {
-            winRegKey = Registry.LocalMachine.OpenSubKey(C_RunRegistryPath_WithoutLocalMachine, true);
+            RegistryKey winRegKey = Registry.LocalMachine.OpenSubKey(C_RunRegistryPath_WithoutLocalMachine, true);
             if (winRegKey != null)
             {
                 winRegKey.DeleteValue(C_RunRegistryValueName, false);
@@ -497,20 +493,16 @@ public partial class ConsoleMan : IDisposable
     #region License info managing
     public void licenseBye()
     {
-        string prURL = null;
-        Exception exc = null;
-
         try
         {
 
             // A missing node or a failed launch ends up in the same message box.
-            prURL = (rootConfElem.SelectSingleNode(ConsoleMan.C_LicenseGetActCodeUrlNodePath)).InnerText;
+            string prURL = (rootConfElem.SelectSingleNode(ConsoleMan.C_LicenseGetActCodeUrlNodePath)).InnerText;
             Process.Start(prURL);
         }
         catch (Exception e)
         {
-            exc = e;
-            MessageBox.Show("Cann not open webpage: " + exc.Message, "Ursa Spelling");
+            MessageBox.Show("Cann not open webpage: " + e.Message, "Ursa Spelling");
         }
     }
 
@@ -563,7 +555,7 @@ public partial class ConsoleMan : IDisposable
 
         // The download and dictionaries paths are full paths under user data. dictionariesFolder
         // keeps only the relative name.
-        installedDicsControl.downloadFolder = installedDicsControl.downloadFolder = userAppDataPath + ConsoleMan.DownloadFolder;
+        installedDicsControl.downloadFolder = userAppDataPath + ConsoleMan.DownloadFolder;
         installedDicsControl.fullDictionariesFolder = userAppDataPath + ConsoleMan.DictionariesFolder;
         installedDicsControl.dictionariesFolder = ConsoleMan.DictionariesFolder;
 
@@ -574,13 +566,11 @@ public partial class ConsoleMan : IDisposable
 
     public void add_removeDictionaries()
     {
-        XmlDocument availableDictionariesDoc = null;
-
-        availableDictionariesDoc = new XmlDocument();
+        XmlDocument availableDictionariesDoc = new XmlDocument();
         // The list of available dictionaries is read from the install folder, not from user data.
         availableDictionariesDoc.Load(appPath + AvailableDictionariesFile);
 
-        DialogResult dr = installedDicsControl.add_removeDictionaries(this.rootInnerConfElem, (XmlNode)availableDictionariesDoc.DocumentElement);
+        DialogResult dr = installedDicsControl.add_removeDictionaries(this.rootInnerConfElem, availableDictionariesDoc.DocumentElement);
 
         if (dr == DialogResult.OK)
         {
@@ -598,8 +588,7 @@ public partial class ConsoleMan : IDisposable
     public event spell.messaging.SimpleEvent OnShowSettings;
     protected void raise_OnShowSettings()
     {
-        spell.messaging.SimpleEvent c = null;
-        c = OnShowSettings;
+        spell.messaging.SimpleEvent c = OnShowSettings;
 
         if (c != null)
         {
@@ -611,8 +600,7 @@ public partial class ConsoleMan : IDisposable
     public event spell.messaging.SimpleEvent OnShowLangSettings;
     protected void raise_OnShowLangSettings()
     {
-        spell.messaging.SimpleEvent c = null;
-        c = OnShowLangSettings;
+        spell.messaging.SimpleEvent c = OnShowLangSettings;
 
         if (c != null)
         {
@@ -623,8 +611,7 @@ public partial class ConsoleMan : IDisposable
     public event spell.messaging.SimpleEvent OnLicenseChanged;
     protected void raise_OnLicenseChanged()
     {
-        spell.messaging.SimpleEvent c = null;
-        c = OnLicenseChanged;
+        spell.messaging.SimpleEvent c = OnLicenseChanged;
 
         if (c != null)
         {
@@ -633,40 +620,33 @@ public partial class ConsoleMan : IDisposable
     }
 
     public event ShowBalloonTipEvent OnShowBalloonTip;
-    protected void raise_OnShowBalloonTip(int value0, string value1, string value2, ToolTipIcon value3)
+    protected void raise_OnShowBalloonTip(int timeout, string tipTitle, string tipText, ToolTipIcon tipIcon)
     {
-        ShowBalloonTipEvent c = null;
-        c = OnShowBalloonTip;
+        ShowBalloonTipEvent c = OnShowBalloonTip;
 
         if (c != null)
         {
-            c(value0, value1, value2, value3);
+            c(timeout, tipTitle, tipText, tipIcon);
         }
     }
 
     #region test user control
     public void openManualUrl()
     {
-        string prURL = null;
-
-        Exception exc = null;
-
         try
         {
-            prURL = (rootConfElem.SelectSingleNode(ConsoleMan.C_ManualUrlNodePath)).InnerText;
+            string prURL = (rootConfElem.SelectSingleNode(ConsoleMan.C_ManualUrlNodePath)).InnerText;
             Process.Start(prURL);
         }
         catch (Exception e)
         {
-            exc = e;
-            MessageBox.Show("Cann not open webpage: " + exc.Message, "Ursa Spelling");
+            MessageBox.Show("Cann not open webpage: " + e.Message, "Ursa Spelling");
         }
     }
 
     public void addAppPath()
     {
-        OpenFileDialog openDlg = null;
-        openDlg = new OpenFileDialog();
+        OpenFileDialog openDlg = new OpenFileDialog();
         openDlg.Filter = "Executables | *.exe";
         openDlg.Title = "Select folder in which app  resides";
         openDlg.InitialDirectory = System.Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles);
