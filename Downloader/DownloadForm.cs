@@ -207,15 +207,14 @@ namespace Downloader
                 FdownloadCompleteEv = (ProcessProgressDelegate)Delegate.Remove(FdownloadCompleteEv, value);
             }
         }
-        protected void raise_downloadCompleteEv(DownloadInfo value0)
+        protected void raise_downloadCompleteEv(DownloadInfo downloadInfo)
         {
-            ProcessProgressDelegate handler = null;
             // Copied to a local so that a handler removed between the null check and the call
             // cannot cause a null invocation.
-            handler = FdownloadCompleteEv;
+            ProcessProgressDelegate handler = FdownloadCompleteEv;
             if (handler != null)
             {
-                handler(value0);
+                handler(downloadInfo);
             }
         }
     
@@ -322,21 +321,16 @@ namespace Downloader
 
         private void DownloadForm_Load(object sender, EventArgs e)
         {
-            StringConstant FilePropertiesLabelText;
-            StringConstant TotalProgresslabelText;
-            StringConstant DownloadFormText;
-
-            TotalProgresslabelText = DownloadFormText = FilePropertiesLabelText = null;
             // Each text is looked up by a key path, with the English text as fallback. These must
             // be loaded before any progress call, because the format methods read these fields.
-            FilePropertiesLabelText = GlobalConstants.newStringConstant("/root/console/DownloadForm/PropertiesLabel", "Connect...");
-            TotalProgresslabelText = GlobalConstants.newStringConstant("/root/console/DownloadForm/TotalProgresslabel", "Total Progress:");
-            DownloadFormText = GlobalConstants.newStringConstant("/root/console/DownloadForm/Caption", "Download form");
+            StringConstant FilePropertiesLabelText = GlobalConstants.newStringConstant("/root/console/DownloadForm/PropertiesLabel", "Connect...");
+            StringConstant TotalProgresslabelText = GlobalConstants.newStringConstant("/root/console/DownloadForm/TotalProgresslabel", "Total Progress:");
+            StringConstant DownloadFormText = GlobalConstants.newStringConstant("/root/console/DownloadForm/Caption", "Download form");
             FileLabelText = GlobalConstants.newStringConstant("/root/console/DownloadForm/FileLabel", "Download: ");
             undefinedDownloadExceptionText = GlobalConstants.newStringConstant("/root/console/DownloadForm/undefinedDownloadException", "Undefined download exception");
             downloadedSizeGBText = GlobalConstants.newStringConstant("/root/console/DownloadForm/downloadedSizeGB", "{0:##0.#} from {1:##0.#}GB");
             downloadedSizeMBText = GlobalConstants.newStringConstant("/root/console/DownloadForm/downloadedSizeMB", "{0:##0.#} from {1:##0.#}MB");
-            downloadedSizeKBText = Spell.Properties.GlobalConstants.newStringConstant("/root/console/DownloadForm/downloadedSizeKB", "{0:##0.#} from {1:##0.#}KB");
+            downloadedSizeKBText = GlobalConstants.newStringConstant("/root/console/DownloadForm/downloadedSizeKB", "{0:##0.#} from {1:##0.#}KB");
             downloadedSizeBText = GlobalConstants.newStringConstant("/root/console/DownloadForm/downloadedSizeB", "{0:###} from {1:###}b");
             timeRemainingInfText = GlobalConstants.newStringConstant("/root/console/DownloadForm/timeRemainingInf", "Inf time remaining");
             timeRemainingHourText = GlobalConstants.newStringConstant("/root/console/DownloadForm/timeRemainingHour", "{0:###} Hours, {1:00} Min remaining");
@@ -350,10 +344,8 @@ namespace Downloader
 
         private void DownloadForm_Shown(object sender, EventArgs e)
         {
-            ThreadStart func = null;
             // The worker starts in Shown, so dThreadObj must already be set by startDownload.
-            func = new ThreadStart(dThreadObj.downloadMethod);
-            thread = new Thread(func);
+            thread = new Thread(new ThreadStart(dThreadObj.downloadMethod));
             thread.Start();
         }
     }

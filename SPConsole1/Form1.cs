@@ -858,10 +858,9 @@ namespace SPConsole1
     {
       try
       {
-        string text = e.LinkText;
         // The link text goes straight to the shell, which opens it with the default handler,
         // normally the browser.
-        System.Diagnostics.Process.Start(text);
+        System.Diagnostics.Process.Start(e.LinkText);
       }
       catch (Exception ex)
       {

@@ -108,10 +108,9 @@ namespace SPConsole1
         private void NewAppFolderForm_Load(object sender, EventArgs e)
         {
             string[] sKeyNames;
-            String installedAppsKeyName = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall"; ;
+            String installedAppsKeyName = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Uninstall";
 
-            Microsoft.Win32.RegistryKey regKey;
-            regKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(installedAppsKeyName);
+            Microsoft.Win32.RegistryKey regKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(installedAppsKeyName);
             sKeyNames = regKey.GetSubKeyNames();
             regKey.Close();
             checkedListBox1.Items.AddRange(sKeyNames);

@@ -53,12 +53,11 @@ namespace Spell.Logger
 
         public void log(int alevel, string message)
         {
-            Event ev = null;
             // For example, with level 2, log(1, ...) writes nothing and log(2, ...) goes to every
             // appender.
             if (alevel >= level)
             {
-                ev = new Event(alevel, message);
+                Event ev = new Event(alevel, message);
                 log(ev);
                 if (ev != null)
                 {
@@ -70,14 +69,12 @@ namespace Spell.Logger
 
         public void log(Event ev)
         {
-            Appender currentAppender = null;
             // The level is checked here as well, so events passed in directly are also filtered.
             if (ev.level >= level)
             {
                 // An exception thrown by one appender stops the appenders after it.
                 foreach (Appender appender  in appenders)
                 {
-                    currentAppender = appender;
                     appender.writeEvent(ev);
                 }
             }

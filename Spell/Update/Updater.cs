@@ -19,7 +19,7 @@ namespace Spell.Update
         /// <summary>
         /// Runs once the start-up delay has passed.
         /// </summary>
-        private void OnCkeckUpdatesTimedEvent(Object e, System.Timers.ElapsedEventArgs s)
+        private void OnCkeckUpdatesTimedEvent(Object sender, System.Timers.ElapsedEventArgs e)
         {
         }
 
@@ -31,8 +31,7 @@ namespace Spell.Update
         {
             get
             {
-                Spell.Properties.SimpleProperties tmp = this.PropertiesObject;
-                return tmp;
+                return this.PropertiesObject;
             }
             set
             {
@@ -46,8 +45,7 @@ namespace Spell.Update
 
         public void initializeChecking()
         {
-            string lastUpdatesCheckDateStr = null;
-            lastUpdatesCheckDateStr = propertiesObject.getString("LastUpdatesCheckDate");
+            string lastUpdatesCheckDateStr = propertiesObject.getString("LastUpdatesCheckDate");
             // Parse throws when the stored value is null or not a readable date, so checking stops
             // here.
             DateTime lastUpdatesCheckDate = DateTime.Parse(lastUpdatesCheckDateStr);

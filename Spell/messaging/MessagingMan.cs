@@ -79,8 +79,7 @@ namespace spell.messaging
         {
             // Copying the delegate first means a handler removed after the check cannot lead to a
             // null call.
-            SimpleEvent c = null;
-            c = ShowSettings;
+            SimpleEvent c = ShowSettings;
 
             if (c != null)
             {
@@ -92,8 +91,7 @@ namespace spell.messaging
         public event SimpleEvent ShowLangSettings;
         protected void raise_ShowLangSettings()
         {
-            SimpleEvent c = null;
-            c = ShowLangSettings;
+            SimpleEvent c = ShowLangSettings;
 
             if (c != null)
             {
