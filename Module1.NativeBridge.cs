@@ -520,11 +520,10 @@ internal partial class Module1
     [DebuggerStepThrough()]
     internal unsafe static int _initatexit_m()
     {
-        bool flag = true;
         int status = 0;
         // Returns 1 only when the handle exists; otherwise nothing is allocated and 0 tells the
         // caller setup failed.
-        if(EnsureAndCheckHandle() == flag)
+        if(EnsureAndCheckHandle())
         {
             // 128 bytes give 32 slots of 4-byte function pointers (128 / 4 = 32), matching the
             // size of 32 set below; the pointer is stored encoded.
@@ -541,8 +540,7 @@ internal partial class Module1
     [DebuggerStepThrough()]
     internal unsafe static int _initatexit_app_domain()
     {
-        bool flag = true;
-        if(EnsureAndCheckHandle() == flag)
+        if(EnsureAndCheckHandle())
         {
             IntPtr block = Marshal.AllocHGlobal(128);
             __onexitbegin_app_domain = (delegate*<void>*)_encode_pointer(block.ToPointer());
@@ -672,25 +670,19 @@ internal partial class Module1
     {
         // The tag lives at byte offset 4 of the native item, straight after the list index. The
         // int cast assumes 32-bit pointers; on a 64-bit process the address would be truncated.
-        int address = (int)_this;
-        int p = address + 4;
-        void* result = *(void**)p;
-        return result;
+        return *(void**)((int)_this + 4);
     }
 
     internal unsafe static void SetMenuItemTag(Spell.Menu.NCMenuItem* _this, void* value)
     {
         // Writes the same offset-4 slot GetMenuItemTag reads; the value is stored only as a raw
         // pointer and its lifetime is up to the caller.
-        int address = (int)_this;
-        int p = address + 4;
-        *(void**)p = value;
+        *(void**)((int)_this + 4) = value;
     }
 
     internal unsafe static void AddMenuItemChild(Spell.Menu.NCMenuItem* item, Spell.Menu.NCMenuItem* menuItem)
     {
-        DNMContainer child = null;
-        child = Globals.dnmContainerList[*(int*)menuItem];
+        DNMContainer child = Globals.dnmContainerList[*(int*)menuItem];
         // The child is looked up by its own index first; adding an item already owned elsewhere
         // moves it out of its old parent, as ToolStripItemCollection does.
         Globals.dnmContainerList[*(int*)item].menuItem.DropDownItems.Add(child.menuItem);
@@ -698,8 +690,7 @@ internal partial class Module1
 
     internal unsafe static void InsertMenuItemChild(Spell.Menu.NCMenuItem* item, int index, Spell.Menu.NCMenuItem* menuItem)
     {
-        DNMContainer child = null;
-        child = Globals.dnmContainerList[*(int*)menuItem];
+        DNMContainer child = Globals.dnmContainerList[*(int*)menuItem];
         // index must be in 0..Count of the drop-down items or Insert throws
         // ArgumentOutOfRangeException.
         Globals.dnmContainerList[*(int*)item].menuItem.DropDownItems.Insert(index, child.menuItem);
@@ -721,16 +712,13 @@ internal partial class Module1
 
     internal unsafe static Spell.Menu.NCContextMenu* CreateContextMenu(Spell.Menu.NCContextMenu* _this)
     {
-        DNMContainer container = null;
-        container = new DNMContainer();
+        DNMContainer container = new DNMContainer();
         container.containerType = DNMContainerType.dnmContexMenu;
         container.ncContexMenu = _this;
         container.contextMenuStrip = new System.Windows.Forms.ContextMenuStrip();
         Globals.dnmContainerList.Add(container);
         *(int*)_this = Globals.dnmContainerList.Count - 1;
-        int address = (int)_this;
-        int p = address + 4;
-        *(int*)p = 0;
+        *(int*)((int)_this + 4) = 0;
         return _this;
     }
 
@@ -770,15 +758,13 @@ internal partial class Module1
 
     internal unsafe static void AddContextMenuItem(Spell.Menu.NCContextMenu* menu, Spell.Menu.NCMenuItem* menuItem)
     {
-        DNMContainer child = null;
-        child = Globals.dnmContainerList[*(int*)menuItem];
+        DNMContainer child = Globals.dnmContainerList[*(int*)menuItem];
         Globals.dnmContainerList[*(int*)menu].contextMenuStrip.Items.Add(child.menuItem);
     }
 
     internal unsafe static void InsertContextMenuItem(Spell.Menu.NCContextMenu* menu, int index, Spell.Menu.NCMenuItem* menuItem)
     {
-        DNMContainer child = null;
-        child = Globals.dnmContainerList[*(int*)menuItem];
+        DNMContainer child = Globals.dnmContainerList[*(int*)menuItem];
         // index must be in 0..Count of the menu's items, or Insert throws.
         Globals.dnmContainerList[*(int*)menu].contextMenuStrip.Items.Insert(index, child.menuItem);
     }
@@ -793,28 +779,21 @@ internal partial class Module1
     {
         // Same layout as the item tag: offset 4 after the list index, with 32-bit addresses
         // assumed.
-        int address = (int)_this;
-        int p = address + 4;
-        void* result = *(void**)p;
-        return result;
+        return *(void**)((int)_this + 4);
     }
 
     internal unsafe static void SetContextMenuTag(Spell.Menu.NCContextMenu* _this, void* value)
     {
-        int address = (int)_this;
-        int p = address + 4;
-        *(void**)p = value;
+        *(void**)((int)_this + 4) = value;
     }
 
     internal unsafe static void DestroyAllMenus()
     {
-        int elementIndex = 0;
-        DNMContainer container = null;
         // Walks from the end so the highest indices are handled first; the destroy calls are given
         // flag 1, so each native object is also deleted.
-        for(elementIndex = Globals.dnmContainerList.Count - 1; elementIndex >= 0; elementIndex = elementIndex - 1)
+        for(int elementIndex = Globals.dnmContainerList.Count - 1; elementIndex >= 0; elementIndex--)
         {
-            container = Globals.dnmContainerList[elementIndex];
+            DNMContainer container = Globals.dnmContainerList[elementIndex];
             // Any container type other than dnmMenuItem is handled as a context menu, so a new
             // container type needs its own branch here.
             if(container.containerType == DNMContainerType.dnmMenuItem)
@@ -863,10 +842,8 @@ internal partial class Module1
 
     internal unsafe static std.list.iterator* ListInsertHead(std.list* _this, std.list.iterator* _Result)
     {
-        int address = (int)_this;
-        int p = address + 20;
         // An iterator placed at the head node itself stands for the end position.
-        EmplaceNode(_Result, *(std._List_nod._Node**)p, _this);
+        EmplaceNode(_Result, *(std._List_nod._Node**)((int)_this + 20), _this);
         return _Result;
     }
 
@@ -908,14 +885,10 @@ internal partial class Module1
         // Frees the nodes first, then the head node at offset 20, and zeroes the head pointer so
         // it is not used again.
         ClearNodes(_this);
-        int address = (int)_this;
-        int p = address + 12;
-        DestroyNodePtr((std.nodeptr_allocator*)p, GetNodeHandle(*(std._List_nod._Node**)((uint)_this + 20)));
+        DestroyNodePtr((std.nodeptr_allocator*)((int)_this + 12), GetNodeHandle(*(std._List_nod._Node**)((uint)_this + 20)));
         DestroyNodePtr((std.nodeptr_allocator*)((uint)_this + 12), GetNodeNext(*(std._List_nod._Node**)((uint)_this + 20)));
         FreeNode((std.node_allocator*)((uint)_this + 8), *(std._List_nod._Node**)((uint)_this + 20), 1u);
-        int headAddress = (int)_this;
-        int p0 = headAddress + 20;
-        *(int*)p0 = 0;
+        *(int*)((int)_this + 20) = 0;
     }
 
     internal unsafe static std.Holder* GetAllocator(std.Holder* pThis)
@@ -947,17 +920,11 @@ internal partial class Module1
         // which marks the end; either fault goes to the invalid-parameter handler.
         if(!IsIteratorValid((std._Iterator_base_aux*)_this))
             _invalid_parameter_noinfo();
-        int address = (int)_this;
-        int p = address + 4;
-        int containerAddress = (int)GetIteratorContainer((std._Iterator_base_aux*)_this);
-        int p0 = containerAddress + 20;
-        if(*(int*)p == *(int*)p0)
+        if(*(int*)((int)_this + 4) == *(int*)((int)GetIteratorContainer((std._Iterator_base_aux*)_this) + 20))
             _invalid_parameter_noinfo();
-        int nodeAddress = (int)_this;
-        int p1 = nodeAddress + 4;
         // The stored value sits at offset 8 of a node, after the next link at 0 and the previous
         // link at 4.
-        return GetNodeValue(*(std._List_nod._Node**)p1);
+        return GetNodeValue(*(std._List_nod._Node**)((int)_this + 4));
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
@@ -967,26 +934,17 @@ internal partial class Module1
         // handler before the node fields at offset 4 are compared.
         if(!IsIteratorValid((std._Iterator_base_aux*)_this) || !IteratorsEqual((std._Iterator_base_aux*)_this, (std._Iterator_base_aux*)_Right))
             _invalid_parameter_noinfo();
-        int address = (int)_this;
-        int p = address + 4;
-        int rightAddress = (int)_Right;
-        int p0 = rightAddress + 4;
-        bool result = *(int*)p == *(int*)p0;
-        return result;
+        return *(int*)((int)_this + 4) == *(int*)((int)_Right + 4);
     }
 
     internal unsafe static std._List_nod._Node** GetNodeNext(std._List_nod._Node* _Pnode)
     {
-        int address = (int)_Pnode;
-        int p = address + 4;
-        return (std._List_nod._Node**)p;
+        return (std._List_nod._Node**)((int)_Pnode + 4);
     }
 
     internal unsafe static Spell.Menu.MenuItemListener** GetNodeValue(std._List_nod._Node* _Pnode)
     {
-        int address = (int)_Pnode;
-        int p = address + 8;
-        return (Spell.Menu.MenuItemListener**)p;
+        return (Spell.Menu.MenuItemListener**)((int)_Pnode + 8);
     }
 
     internal unsafe static void ClearNodes(std.list* pThis)
@@ -994,15 +952,9 @@ internal partial class Module1
         // Remembers the first real node, then points the head's links at itself and sets the size
         // at offset 24 to zero, so the list reads as empty before any node is freed.
         std._List_nod._Node* _Pnode = *GetNodeHandle(*(std._List_nod._Node**)((uint)pThis + 20));
-        int address = (int)pThis;
-        int p = address + 20;
-        *GetNodeHandle(*(std._List_nod._Node**)p) = *(std._List_nod._Node**)((uint)pThis + 20);
-        int nextAddress = (int)pThis;
-        int p0 = nextAddress + 20;
-        *GetNodeNext(*(std._List_nod._Node**)p0) = *(std._List_nod._Node**)((uint)pThis + 20);
-        int sizeAddress = (int)pThis;
-        int p1 = sizeAddress + 24;
-        *(int*)p1 = 0;
+        *GetNodeHandle(*(std._List_nod._Node**)((int)pThis + 20)) = *(std._List_nod._Node**)((uint)pThis + 20);
+        *GetNodeNext(*(std._List_nod._Node**)((int)pThis + 20)) = *(std._List_nod._Node**)((uint)pThis + 20);
+        *(int*)((int)pThis + 24) = 0;
         // Frees nodes until the walk comes back to the head; the next link is read before each
         // node is freed.
         while(_Pnode != *(std._List_nod._Node**)((uint)pThis + 20))
@@ -1043,9 +995,7 @@ internal partial class Module1
     internal unsafe static std.list.const_iterator* InitListIterator(std.list.const_iterator* _this, std._List_nod._Node* _Pnode, std.list* _Plist)
     {
         InitListProxy((std.list_iterator_base*)_this);
-        int address = (int)_this;
-        int p = address + 4;
-        *(std._List_nod._Node**)p = _Pnode;
+        *(std._List_nod._Node**)((int)_this + 4) = _Pnode;
         // A null list goes to the invalid-parameter handler; the node pointer is already stored by
         // then.
         if(_Plist == null)
@@ -1058,26 +1008,15 @@ internal partial class Module1
     {
         if(!IsIteratorValid((std._Iterator_base_aux*)_this))
             _invalid_parameter_noinfo();
-        int address = (int)_this;
-        int p = address + 4;
-        int containerAddress = (int)GetIteratorContainer((std._Iterator_base_aux*)_this);
-        int p0 = containerAddress + 20;
-        if(*(int*)p == *(int*)p0)
+        if(*(int*)((int)_this + 4) == *(int*)((int)GetIteratorContainer((std._Iterator_base_aux*)_this) + 20))
             _invalid_parameter_noinfo();
-        int targetAddress = (int)_this;
-        int p1 = targetAddress + 4;
-        int sourceAddress = (int)_this;
-        int p2 = sourceAddress + 4;
-        *(std._List_nod._Node**)p1 = *GetNodeHandle(*(std._List_nod._Node**)p2);
+        *(std._List_nod._Node**)((int)_this + 4) = *GetNodeHandle(*(std._List_nod._Node**)((int)_this + 4));
         return _this;
     }
 
     internal unsafe static std._List_nod._Node* GetIteratorNode(std.list.const_iterator* _this)
     {
-        int address = (int)_this;
-        int p = address + 4;
-        std._List_nod._Node* result = *(std._List_nod._Node**)p;
-        return result;
+        return *(std._List_nod._Node**)((int)_this + 4);
     }
 
     internal unsafe static std.list_iterator_base* InitListProxy(std.list_iterator_base* pThis)
@@ -1138,9 +1077,8 @@ internal partial class Module1
 
     internal unsafe static void ConstructNodePtrValue(std._List_nod._Node** _Ptr, std._List_nod._Node** _Val)
     {
-        void* place = _Ptr;
         // Placement construction into the given slot, copying one 4-byte pointer value.
-        std._List_nod._Node** slot = (std._List_nod._Node**)AllocatePlacement(4u, place);
+        std._List_nod._Node** slot = (std._List_nod._Node**)AllocatePlacement(4u, _Ptr);
         if(slot != null)
         {
             *(int*)slot = *(int*)_Val;
@@ -1158,8 +1096,7 @@ internal partial class Module1
 
     internal unsafe static void ConstructListenerPtrValue(Spell.Menu.MenuItemListener** _Ptr, Spell.Menu.MenuItemListener** _Val)
     {
-        void* place = _Ptr;
-        Spell.Menu.MenuItemListener** slot = (Spell.Menu.MenuItemListener**)AllocatePlacement(4u, place);
+        Spell.Menu.MenuItemListener** slot = (Spell.Menu.MenuItemListener**)AllocatePlacement(4u, _Ptr);
         if(slot != null)
         {
             *(int*)slot = *(int*)_Val;

@@ -19,20 +19,17 @@ internal partial class Module1
     /// </summary>
     internal unsafe static Spell.Menu.NCMenuItem* CreateMenuItem(Spell.Menu.NCMenuItem* _this)
     {
-        DNMContainer container = null;
-        container = new DNMContainer();
+        DNMContainer container = new DNMContainer();
         container.containerType = DNMContainerType.dnmMenuItem;
         container.ncMenuItem = _this;
         container.menuItem = new ToolStripMenuItem();
         container.menuItem.Click += new System.EventHandler(container.menuToolStripMenuItem_Click);
         Globals.dnmContainerList.Add(container);
         *(int*)_this = Globals.dnmContainerList.Count - 1;
-        int address = (int)_this;
-        int p = address + 4;
-        *(int*)p = 0;
+        *(int*)((int)_this + 4) = 0;
 
         // The list owns an auxiliary block pointing back at it and a head node linked to itself.
-        std.list* list = (std.list*)(address + 8);
+        std.list* list = (std.list*)((int)_this + 8);
         std._Aux_cont* aux = AllocateContainerAux((std.aux_allocator*)((int)list + 4), 1u);
         SetContainerBase(aux, (std._Container_base_aux*)list);
         *(std._Aux_cont**)list = aux;
