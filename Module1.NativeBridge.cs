@@ -818,9 +818,9 @@ internal partial class Module1
         // without it the object is only cleaned up and the caller keeps ownership.
         if((flags & 1u) != 0u)
         {
-            delete((void*)pThis);
+            delete(pThis);
         }
-        return (void*)pThis;
+        return pThis;
     }
 
     internal unsafe static void* DestroyContextMenu(Spell.Menu.NCContextMenu* pThis, uint flags)
@@ -828,9 +828,9 @@ internal partial class Module1
         ContextMenuDestructor(pThis);
         if((flags & 1u) != 0u)
         {
-            delete((void*)pThis);
+            delete(pThis);
         }
-        return (void*)pThis;
+        return pThis;
     }
 
     internal unsafe static std.list.iterator* ListInsertBefore(std.list* _this, std.list.iterator* _Result)
@@ -968,12 +968,12 @@ internal partial class Module1
 
     internal unsafe static void FreeAllocatedBlock(std.aux_allocator* allocator, std._Aux_cont* _Ptr, uint count)
     {
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
 
     internal unsafe static void FreeNode(std.node_allocator* allocator, std._List_nod._Node* _Ptr, uint count)
     {
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
 
     internal unsafe static std._List_nod._Node* AllocateNodes(std.node_allocator* allocator, uint _Count)

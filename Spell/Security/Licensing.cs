@@ -107,7 +107,6 @@ namespace Spell.Security
 
         public void goToDownloadLicensePage()
         {
-            Exception com = null;
             try
             {
                 // Any failure to launch the page is reported in a message box and is not thrown to
@@ -116,8 +115,7 @@ namespace Spell.Security
             }
             catch (Exception e)
             {
-                com = e;
-                MessageBox.Show("Cann not open webpage: " + com.Message, "Ursa Spelling");
+                MessageBox.Show("Cann not open webpage: " + e.Message, "Ursa Spelling");
             }
         }
         #endregion

@@ -29,9 +29,8 @@ namespace Spell.Utils
         public static string BinaryToHex(byte[] source)
         {
             int count;
-            String result = null;
             // Bytes are not zero-padded, so {10, 255} gives "a:ff". An empty array throws here.
-            result = Convert.ToString(source[0], 16);
+            String result = Convert.ToString(source[0], 16);
             for (count = 1; count < source.Length; ++count)
             {
                 result = result + ':' + Convert.ToString(source[count], 16);
