@@ -843,7 +843,7 @@ internal partial class Module1
     internal unsafe static std.list.iterator* ListInsertHead(std.list* _this, std.list.iterator* _Result)
     {
         // An iterator placed at the head node itself stands for the end position.
-        EmplaceNode(_Result, *(std._List_nod._Node**)((int)_this + 20), _this);
+        EmplaceNode(_Result, *(std._List_nod._Node**)((uint)_this + 20), _this);
         return _Result;
     }
 
@@ -885,10 +885,10 @@ internal partial class Module1
         // Frees the nodes first, then the head node at offset 20, and zeroes the head pointer so
         // it is not used again.
         ClearNodes(_this);
-        DestroyNodePtr((std.nodeptr_allocator*)((int)_this + 12), GetNodeHandle(*(std._List_nod._Node**)((uint)_this + 20)));
+        DestroyNodePtr((std.nodeptr_allocator*)((uint)_this + 12), GetNodeHandle(*(std._List_nod._Node**)((uint)_this + 20)));
         DestroyNodePtr((std.nodeptr_allocator*)((uint)_this + 12), GetNodeNext(*(std._List_nod._Node**)((uint)_this + 20)));
         FreeNode((std.node_allocator*)((uint)_this + 8), *(std._List_nod._Node**)((uint)_this + 20), 1u);
-        *(int*)((int)_this + 20) = 0;
+        *(int*)((uint)_this + 20) = 0;
     }
 
     internal unsafe static std.Holder* GetAllocator(std.Holder* pThis)
@@ -952,9 +952,9 @@ internal partial class Module1
         // Remembers the first real node, then points the head's links at itself and sets the size
         // at offset 24 to zero, so the list reads as empty before any node is freed.
         std._List_nod._Node* _Pnode = *GetNodeHandle(*(std._List_nod._Node**)((uint)pThis + 20));
-        *GetNodeHandle(*(std._List_nod._Node**)((int)pThis + 20)) = *(std._List_nod._Node**)((uint)pThis + 20);
-        *GetNodeNext(*(std._List_nod._Node**)((int)pThis + 20)) = *(std._List_nod._Node**)((uint)pThis + 20);
-        *(int*)((int)pThis + 24) = 0;
+        *GetNodeHandle(*(std._List_nod._Node**)((uint)pThis + 20)) = *(std._List_nod._Node**)((uint)pThis + 20);
+        *GetNodeNext(*(std._List_nod._Node**)((uint)pThis + 20)) = *(std._List_nod._Node**)((uint)pThis + 20);
+        *(int*)((uint)pThis + 24) = 0;
         // Frees nodes until the walk comes back to the head; the next link is read before each
         // node is freed.
         while(_Pnode != *(std._List_nod._Node**)((uint)pThis + 20))

@@ -42,6 +42,7 @@ namespace std
   [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct _Aux_cont { }
   [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct _Container_base_aux { }
   [StructLayout(LayoutKind.Sequential, Size = 4)] internal struct _Iterator_base_aux { }
+  /// <summary>A held copy of a C string: its pointer and a null character.</summary>
   [StructLayout(LayoutKind.Sequential, Size = 8)] internal struct _Yarn { }
   /// <summary>std::exception: virtual table and message.</summary>
   [StructLayout(LayoutKind.Sequential, Size = 12)] internal struct exception { }
