@@ -583,8 +583,7 @@ internal partial class Module1
 
     internal unsafe static std._Container_base_aux* GetContainerBase(std._Aux_cont* _this)
     {
-        std._Container_base_aux* result = *(std._Container_base_aux**)_this;
-        return result;
+        return *(std._Container_base_aux**)_this;
     }
 
     internal unsafe static std._Container_base_aux* ToContainerBase(std._Container_base_aux* _this)
@@ -612,16 +611,14 @@ internal partial class Module1
     {
         // Two iterators compare equal here only when their first ints, the owning container,
         // match.
-        bool result = *(int*)_this == *(int*)_Other;
-        return result;
+        return *(int*)_this == *(int*)_Other;
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool IsIteratorValid(std._Iterator_base_aux* _this)
     {
         // An iterator with a zero container field is unbound and counts as invalid.
-        bool result = *(int*)_this != 0;
-        return result;
+        return *(int*)_this != 0;
     }
 
     internal unsafe static void SetMenuItemName(Spell.Menu.NCMenuItem* item, char* value)
@@ -633,9 +630,7 @@ internal partial class Module1
 
     internal unsafe static int GetMenuItemWidth(Spell.Menu.NCMenuItem* item)
     {
-        Size size = Globals.dnmContainerList[*(int*)item].menuItem.Size;
-        int result = size.Width;
-        return result;
+        return Globals.dnmContainerList[*(int*)item].menuItem.Size.Width;
     }
 
     internal unsafe static void SetMenuItemWidth(Spell.Menu.NCMenuItem* item, int value)
@@ -649,9 +644,7 @@ internal partial class Module1
 
     internal unsafe static int GetMenuItemHeight(Spell.Menu.NCMenuItem* item)
     {
-        Size size = Globals.dnmContainerList[*(int*)item].menuItem.Size;
-        int result = size.Height;
-        return result;
+        return Globals.dnmContainerList[*(int*)item].menuItem.Size.Height;
     }
 
     internal unsafe static void SetMenuItemHeight(Spell.Menu.NCMenuItem* item, int value)
@@ -699,8 +692,7 @@ internal partial class Module1
     internal unsafe static int GetMenuItemChecked(Spell.Menu.NCMenuItem* item)
     {
         // Returned as 1 or 0 so the native side gets a plain int, not a managed bool.
-        int result = Globals.dnmContainerList[*(int*)item].menuItem.Checked ? 1 : 0;
-        return result;
+        return Globals.dnmContainerList[*(int*)item].menuItem.Checked ? 1 : 0;
     }
 
     internal unsafe static void SetMenuItemChecked(Spell.Menu.NCMenuItem* item, int value)
@@ -729,9 +721,7 @@ internal partial class Module1
 
     internal unsafe static int GetContextMenuWidth(Spell.Menu.NCContextMenu* menu)
     {
-        Size size = Globals.dnmContainerList[*(int*)menu].contextMenuStrip.Size;
-        int result = size.Width;
-        return result;
+        return Globals.dnmContainerList[*(int*)menu].contextMenuStrip.Size.Width;
     }
 
     internal unsafe static void SetContextMenuWidth(Spell.Menu.NCContextMenu* menu, int value)
@@ -744,9 +734,7 @@ internal partial class Module1
 
     internal unsafe static int GetContextMenuHeight(Spell.Menu.NCContextMenu* menu)
     {
-        Size size = Globals.dnmContainerList[*(int*)menu].contextMenuStrip.Size;
-        int result = size.Height;
-        return result;
+        return Globals.dnmContainerList[*(int*)menu].contextMenuStrip.Size.Height;
     }
 
     internal unsafe static void SetContextMenuHeight(Spell.Menu.NCContextMenu* menu, int value)
@@ -849,15 +837,13 @@ internal partial class Module1
 
     internal unsafe static Spell.Menu.MenuItemListener** GetListItemListener(std.list.iterator* _this)
     {
-        Spell.Menu.MenuItemListener** result = DereferenceListItem((std.list.const_iterator*)_this);
-        return result;
+        return DereferenceListItem((std.list.const_iterator*)_this);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal unsafe static bool IteratorNotEqual(std.list.const_iterator* _this, std.list.const_iterator* _Right)
     {
-        bool result = !IteratorEquals(_this, _Right);
-        return result;
+        return !IteratorEquals(_this, _Right);
     }
 
     internal unsafe static void ClearListBase(std._List_val* _this)
@@ -978,8 +964,7 @@ internal partial class Module1
 
     internal unsafe static std._List_nod._Node* AllocateNodes(std.node_allocator* allocator, uint _Count)
     {
-        std._List_nod._Node* result = AllocateNodeArray(_Count, 0);
-        return result;
+        return AllocateNodeArray(_Count, 0);
     }
 
     internal unsafe static void ConstructNodePtr(std.nodeptr_allocator* allocator, std._List_nod._Node** _Ptr, std._List_nod._Node** _Val)
@@ -1033,8 +1018,7 @@ internal partial class Module1
 
     internal unsafe static uint GetListMaxSize(std.list* pThis)
     {
-        uint result = GetMaxAllocCount((std.Holder*)((uint)pThis + 16));
-        return result;
+        return GetMaxAllocCount((std.Holder*)((uint)pThis + 16));
     }
 
     internal unsafe static void ConstructListenerPtr(std.Holder* _this, Spell.Menu.MenuItemListener** _Ptr, Spell.Menu.MenuItemListener** _Val)
@@ -1066,8 +1050,7 @@ internal partial class Module1
 
     internal unsafe static std._Aux_cont* AllocateContainerAux(std.aux_allocator* pThis, uint _Count)
     {
-        std._Aux_cont* result = AllocateAuxArray(_Count, 0);
-        return result;
+        return AllocateAuxArray(_Count, 0);
     }
 
     internal unsafe static std.nodeptr_allocator* AssignAllocatorRef(std.nodeptr_allocator* pThis, std.Holder* other)
